@@ -66,12 +66,11 @@ public class RandomNavigation : MonoBehaviour
         // Returns false, treating the point as outside, when no instance exists.
         if(_instantiate==null) return false;
 
-        // Each edge is solved for x given the other coordinate, so an edge with a zero x
-        // coefficient divides by zero.
-        return (point.x>((-_instantiate._leftKoef.y*point.y-_instantiate._leftKoef.z)/_instantiate._leftKoef.x)&&
-                point.x<((-_instantiate._rightKoef.y*point.y-_instantiate._rightKoef.z)/_instantiate._rightKoef.x)&&
-                point.y<((-_instantiate._topKoef.y*point.y-_instantiate._topKoef.z)/_instantiate._topKoef.x)&&
-                point.y>((-_instantiate._botKoef.y*point.y-_instantiate._botKoef.z)/_instantiate._botKoef.x));
+        // The side edges are solved for x given z, the top and bottom edges for z given x.
+        return (point.x>((-_instantiate._leftKoef.y*point.z-_instantiate._leftKoef.z)/_instantiate._leftKoef.x)&&
+                point.x<((-_instantiate._rightKoef.y*point.z-_instantiate._rightKoef.z)/_instantiate._rightKoef.x)&&
+                point.z<((-_instantiate._topKoef.x*point.x-_instantiate._topKoef.z)/_instantiate._topKoef.y)&&
+                point.z>((-_instantiate._botKoef.x*point.x-_instantiate._botKoef.z)/_instantiate._botKoef.y));
     }//
 
     //car random point

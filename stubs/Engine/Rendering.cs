@@ -1,0 +1,56 @@
+// Unity engine stand-in: renderer-side parts (camera, materials, animators, gizmos, audio) that keep or ignore what is set.
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public class Camera : Behaviour
+    {
+        public float fieldOfView = 60;
+
+        /// <summary>The first enabled camera tagged MainCamera.</summary>
+        public static Camera main => Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera"));
+    }
+
+    public class Material : Object
+    {
+        public Vector2 mainTextureOffset;
+        public Color color = Color.white;
+        public Texture mainTexture;
+
+        internal Material() { }
+        public Material(Material source) { mainTextureOffset = source.mainTextureOffset; color = source.color; mainTexture = source.mainTexture; }
+    }
+
+    public class Renderer : Component
+    {
+        public bool enabled = true;
+        public Material material;
+        public Material sharedMaterial { get => material; set => material = value; }
+    }
+
+    public class MeshRenderer : Renderer
+    {
+    }
+
+    public class Animator : Behaviour
+    {
+        private readonly Dictionary<string, float> _floats = new Dictionary<string, float>();
+        private readonly Dictionary<string, bool> _bools = new Dictionary<string, bool>();
+        public float speed = 1;
+
+        public float GetFloat(string name) => _floats.TryGetValue(name, out var v) ? v : 0;
+        public void SetFloat(string name, float value) => _floats[name] = value;
+        public bool GetBool(string name) => _bools.TryGetValue(name, out var v) && v;
+        public void SetBool(string name, bool value) => _bools[name] = value;
+        public void SetTrigger(string name) => _bools[name] = true;
+    }
+
+    public static class Gizmos
+    {
+        public static Color color { get; set; }
+        public static void DrawSphere(Vector3 center, float radius) { }
+        public static void DrawWireSphere(Vector3 center, float radius) { }
+        public static void DrawLine(Vector3 from, Vector3 to) { }
+    }
+}
