@@ -58,7 +58,7 @@ public static class DataBaseManager
                     case "tank":
                         PlayerParams.TankID = Convert.ToInt32(data[i]);
                         if (TankParamsList.Instant.TankParams.Length <= PlayerParams.TankID ||
-                            TankParamsList.GetTank(PlayerParams.TankID).Requirements.Type == BuisnessRequairments.RequirementType.ExpiriensToLevel && TankParamsList.GetTank(PlayerParams.TankID).Requirements.Value < 0)
+                            TankParamsList.GetTank(PlayerParams.TankID).Requirements.Type == RequirementType.ReqType.Level && TankParamsList.GetTank(PlayerParams.TankID).Requirements.Value < 0)
                         {
                             PlayerParams.TankID = 0;
                         }

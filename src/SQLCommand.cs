@@ -1,8 +1,81 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Networking;
 
+
+/// <summary>
+/// One statement for the game server, run through DataBaseManager's queue. The setting GAME_SERVER, when
+/// given, replaces DataBaseManager.ServerAdress.
+/// </summary>
+public abstract class SQLCommand
+{
+    private static EmptyBehaviour host;
+
+    protected string[] columns;
+    protected List<string[]> data;
+
+    private readonly string _command;
+    private readonly Action<string[], List<string[]>> _onReadOver;
+    private readonly bool _usePost;
+
+    protected SQLCommand(string command, Action<string[], List<string[]>> onReadOver, bool usePost)
+    {
+        _command = command;
+        _onReadOver = onReadOver;
+        _usePost = usePost;
+    }
+
+    protected abstract void RequestHandle(UnityWebRequest request);
+
+    public void Execute()
+    {
+        if (host == null)
+        {
+            host = new GameObject("SQLCommand").AddComponent<EmptyBehaviour>();
+            UnityEngine.Object.DontDestroyOnLoad(host.gameObject);
+        }
+        host.StartCoroutine(Send());
+    }
+
+    private IEnumerator Send()
+    {
+        string address = Environment.GetEnvironmentVariable("GAME_SERVER");
+        if (string.IsNullOrEmpty(address))
+            address = DataBaseManager.ServerAdress;
+        string query = DataBaseManager.HttpRequestPrefix + Uri.EscapeDataString(_command) + DataBaseManager.GetSecurityPrefix(_command);
+        using (UnityWebRequest request = _usePost ? UnityWebRequest.Post(address, query) : UnityWebRequest.Get(address + query))
+        {
+            yield return request.SendWebRequest();
+            if (request.isNetworkError || request.isHttpError)
+            {
+                Debug.Log("SQL request error: " + request.error);
+            }
+            else
+            {
+                try
+                {
+                    RequestHandle(request);
+                }
+                catch (Exception e)
+                {
+                    Debug.Log(e);
+                    columns = null;
+                    data = null;
+                }
+            }
+        }
+        try
+        {
+            _onReadOver?.Invoke(columns, data);
+        }
+        finally
+        {
+            DataBaseManager.SQLCommandOver(this);
+        }
+    }
+}
 
 public class SQLCommandGetValues : SQLCommand
 {

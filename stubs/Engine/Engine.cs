@@ -43,6 +43,7 @@ namespace UnityEngine
 
         public static void Step()
         {
+            Networking.UnityWebRequest.CompletePending();
             Time.Advance(FrameTime);
             foreach (var b in Behaviours())
             {

@@ -1,24 +1,20 @@
-// The stand-in for the game's server: runs GameServer until stdin closes or the process is killed.
+// The stand-in for the game's server: runs GameServer until the process is stopped.
 using System;
+using System.Threading;
 
 internal static class Program
 {
     /// <summary>
-    /// Arguments: port (default 8080), version (default 0.0), lock version (default 0.0).
+    /// Arguments: port (default 8080), version (default 1.0), lock version (default 1.0).
     /// </summary>
-    public static int Main(string[] args)
+    public static void Main(string[] args)
     {
         int port = args.Length > 0 ? int.Parse(args[0]) : 8080;
-        string version = args.Length > 1 ? args[1] : "0.0";
-        string lockVersion = args.Length > 2 ? args[2] : "0.0";
+        string version = args.Length > 1 ? args[1] : "1.0";
+        string lockVersion = args.Length > 2 ? args[2] : "1.0";
 
-        GameServer server = new GameServer(version, lockVersion);
-        server.Start(port);
+        new GameServer(version, lockVersion).Start(port);
         Console.WriteLine("GameServer on http://127.0.0.1:" + port + "/ version " + version + ", lock version " + lockVersion);
-        while (Console.In.ReadLine() != null)
-        {
-        }
-        server.Stop();
-        return 0;
+        Thread.Sleep(Timeout.Infinite);
     }
 }

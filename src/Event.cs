@@ -1,0 +1,33 @@
+using System;
+using System.Collections.Generic;
+
+public class Event<T>
+{
+    private readonly List<Action<T>> _listeners = new List<Action<T>>();
+
+    public void AddListener(Action<T> listener)
+    {
+        _listeners.Add(listener);
+    }
+
+    public void RemoveListener(Action<T> listener)
+    {
+        _listeners.Remove(listener);
+    }
+
+    public void Invoke(T value)
+    {
+        foreach (var listener in _listeners.ToArray())
+            listener(value);
+    }
+}
+
+public class Event<T1, T2>
+{
+    private Action<T1, T2> _listeners;
+
+    public void Invoke(T1 value1, T2 value2)
+    {
+        _listeners?.Invoke(value1, value2);
+    }
+}

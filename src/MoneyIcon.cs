@@ -1,0 +1,9 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class MoneyIcon
+{
+    public PlayerInfo.Param Type;
+    public Sprite Icon;
+}

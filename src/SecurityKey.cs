@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class SecurityKey : ScriptableObject
+{
+    public string Key;
+}

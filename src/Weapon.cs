@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class Weapon : MonoBehaviour
+{
+    public enum WeaponType
+    {
+        None,
+        Cannon,
+        Machinegun,
+        Ram
+    }
+}
