@@ -92,15 +92,15 @@ public class HungarController : MonoBehaviour
     {
         // When the server league differs from the saved one, the matching up or down window is
         // shown and the server value then replaces the local one.
-        DataBaseManager.LeagueAndReward receivedLeagueData = DataBaseManager.GetLeague(data, StaticData.PlayerParams.HWID);
+        DataBaseManager.LeagueAndReward receivedLeagueData = new DataBaseManager.LeagueAndReward(columns, data[0]);
         int localLeagueLevel = StaticData.PlayerParams.League;
 
-        if (receivedLeagueData.Id != localLeagueLevel)
+        if (receivedLeagueData.League != localLeagueLevel)
         {
-            LeagueList.LeagueLevel localLeague = LeagueList.GetLeague(localLeagueLevel);
-            LeagueList.LeagueLevel receivedLeague = new LeagueList.LeagueLevel(receivedLeagueData.Name, receivedLeagueData.Id);
+            LeagueInfo localLeague = LeagueList.GetLeague(localLeagueLevel);
+            LeagueInfo receivedLeague = LeagueList.GetLeague(receivedLeagueData.League);
 
-            if (localLeague < receivedLeague)
+            if (localLeague.ID < receivedLeague.ID)
             {
                 UnlockedNewLeagueWindow.Show(receivedLeague);
             }
@@ -109,7 +109,7 @@ public class HungarController : MonoBehaviour
                 DownToOldLeagueWindow.Show(receivedLeague);
             }
 
-            StaticData.PlayerParams.League = receivedLeagueData.Id;
+            StaticData.PlayerParams.League = receivedLeagueData.League;
         }
     }
 

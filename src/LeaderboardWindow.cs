@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using Storage;
-using Settings;
 using Dordevel.UI;
 
 public class LeaderboardWindow : AbstractScreen
@@ -314,7 +312,7 @@ public class LeaderboardWindow : AbstractScreen
 		Price[] Prices = LeagueList.GetRewards(StaticData.PlayerParams.League, 2 - index);
 		for (int j = 0; j < Prices.Length; ++j)
 		{
-			if (Prices[j].Type == PlayerInfo.Param.RealMoney)
+			if (Prices[j].Type == PlayerInfo.Param.Money)
 			{
 				MoneyReward += (int)Prices[j].Value;
 			}

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Dordevel;
-using Dordevel.Analytics;
 using Dordevel.UI;
 using UnityEngine;
 using UnityEngine.SceneManagement;

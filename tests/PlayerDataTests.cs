@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -7,7 +6,6 @@ public class PlayerDataTests : GameTest
 {
     public PlayerDataTests()
     {
-        typeof(PlayerStatsCounter).GetField("_initialized", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
         StaticData.Init();
     }
 
@@ -28,7 +26,7 @@ public class PlayerDataTests : GameTest
         PlayerStatsCounter.DestroyObject(enemy, player);
         PlayerStatsCounter.AddStat(PlayerStatsCounter.StatType.MoneyGain, 120);
         StaticData.Save();
-        typeof(PlayerStatsCounter).GetField("_initialized", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+        SetStatic(typeof(PlayerStatsCounter), "_initialized", false);
         PlayerStatsCounter.Init();
 
         Assert.Equal(1, PlayerStatsCounter.GetStat(PlayerStatsCounter.StatType.Death));

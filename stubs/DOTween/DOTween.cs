@@ -268,6 +268,9 @@ namespace DG.Tweening
         public static Tweener DOFade(this Graphic g, float end, float duration) =>
             DOTween.To(g, () => g.color.a, a => g.color = new Color(g.color.r, g.color.g, g.color.b, a), end, duration, Mathf.Lerp);
 
+        public static Tweener DOFade(this CanvasGroup g, float end, float duration) =>
+            DOTween.To(g, () => g.alpha, a => g.alpha = a, end, duration, Mathf.Lerp);
+
         public static Tweener DOMove(this Transform t, Vector3 end, float duration, bool snapping = false) =>
             DOTween.To(t, () => t.position, p => t.position = p, end, duration, Vector3.Lerp);
 

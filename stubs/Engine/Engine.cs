@@ -29,6 +29,7 @@ namespace UnityEngine
             _fixedAccumulator = 0;
             Time.Reset();
             Input.Reset();
+            SceneManagement.SceneManager.Reset();
             Resources.ClearCache();
             DG.Tweening.DOTween.KillAll();
             Application.isFocused = true;
@@ -45,6 +46,7 @@ namespace UnityEngine
         {
             Networking.UnityWebRequest.CompletePending();
             Time.Advance(FrameTime);
+            SceneManagement.SceneManager.Step();
             foreach (var b in Behaviours())
             {
                 if (!b._started && b.isActiveAndEnabled)

@@ -46,6 +46,26 @@ namespace UnityEngine
         public void SetTrigger(string name) => _bools[name] = true;
     }
 
+    public class Animation : Behaviour
+    {
+        public bool isPlaying { get; private set; }
+        public bool Play() => isPlaying = true;
+    }
+
+    public class AudioSource : Behaviour
+    {
+        public AudioClip clip;
+        public bool loop;
+        public bool isPlaying { get; private set; }
+        public void Play() => isPlaying = clip != null;
+        public void PlayOneShot(AudioClip clip) { }
+    }
+
+    public class CanvasGroup : Component
+    {
+        public float alpha = 1;
+    }
+
     public static class Gizmos
     {
         public static Color color { get; set; }

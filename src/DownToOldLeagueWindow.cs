@@ -1,0 +1,7 @@
+public class DownToOldLeagueWindow : UnlockedNewLeagueWindow
+{
+    public static new void Show(LeagueInfo league)
+    {
+        Fill(Open<DownToOldLeagueWindow>(), league);
+    }
+}

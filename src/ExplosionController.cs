@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class ExplosionController : MonoBehaviour
+{
+    public void Load()
+    {
+    }
+
+    public static void Hide()
+    {
+    }
+}

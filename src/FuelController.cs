@@ -1,0 +1,7 @@
+public static class FuelController
+{
+    public static void AddFuel(float value)
+    {
+        PlayerInfo.Add(PlayerInfo.Param.Fuel, value);
+    }
+}

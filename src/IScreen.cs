@@ -1,0 +1,9 @@
+namespace Dordevel.UI
+{
+    public interface IScreen
+    {
+        void Init();
+        void Show(object[] args = null);
+        void Hide();
+    }
+}

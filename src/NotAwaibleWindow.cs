@@ -1,0 +1,9 @@
+using Dordevel.UI;
+
+public class NotAwaibleWindow : BasePopup
+{
+    public static new void Show()
+    {
+        Open<NotAwaibleWindow>();
+    }
+}

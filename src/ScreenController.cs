@@ -1,0 +1,72 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Dordevel.UI
+{
+    /// <summary>
+    /// Opens screens by type: the one in the scene, else a copy of Resources/Prefab/UI/&lt;type&gt;. The
+    /// screen open in the scene is current until another is shown; Back returns along the way taken.
+    /// </summary>
+    public static class ScreenController
+    {
+        public static Event<IScreen> CurrentScreenChanged = new Event<IScreen>();
+
+        private static readonly Stack<IScreen> History = new Stack<IScreen>();
+        private static readonly HashSet<IScreen> Initialized = new HashSet<IScreen>();
+        private static IScreen _current;
+
+        public static T Find<T>() where T : Component
+        {
+            T found = Object.FindObjectOfType<T>(true);
+            if (found == null)
+                found = Object.Instantiate(Resources.Load<GameObject>("Prefab/UI/" + typeof(T).Name)).GetComponent<T>();
+            return found;
+        }
+
+        public static void Show<T>() where T : Component, IScreen
+        {
+            T screen = Find<T>();
+            if (Initialized.Add(screen))
+                screen.Init();
+            if (screen is AbstractPanel)
+            {
+                screen.Show();
+                return;
+            }
+            IScreen current = GetCurrentScreen();
+            if (current != null && !ReferenceEquals(current, screen))
+            {
+                History.Push(current);
+                ((Component)current).gameObject.SetActive(false);
+            }
+            Open(screen);
+        }
+
+        public static void GoBack()
+        {
+            while (History.Count > 0)
+            {
+                IScreen previous = History.Pop();
+                if ((Component)previous == null)
+                    continue;
+                ((Component)GetCurrentScreen()).gameObject.SetActive(false);
+                Open(previous);
+                return;
+            }
+        }
+
+        public static IScreen GetCurrentScreen()
+        {
+            if ((Component)_current == null)
+                _current = Object.FindObjectOfType<AbstractScreen>();
+            return _current;
+        }
+
+        private static void Open(IScreen screen)
+        {
+            _current = screen;
+            screen.Show();
+            CurrentScreenChanged.Invoke(screen);
+        }
+    }
+}

@@ -1,0 +1,5 @@
+using Dordevel.UI;
+
+public class ShopWindow : AbstractScreen
+{
+}
