@@ -69,6 +69,17 @@ public class HungarTopBar : AbstractPanel
         ScreenController.GoBack();
     }
 
+    /// <summary>
+    /// The device's back key, sent by the BackTracker beside this bar, does what Back does.
+    /// </summary>
+    private void OnBackClick()
+    {
+        if (BackButton.isActiveAndEnabled && BackButton.interactable)
+        {
+            Back();
+        }
+    }
+
     public void Leaderboard()
     {
         ScreenController.Show<LeaderboardWindow>();

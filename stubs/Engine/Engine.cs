@@ -90,6 +90,14 @@ namespace UnityEngine
                     Call(b, "OnApplicationFocus", focus);
         }
 
+        /// <summary>The player closes the game: OnApplicationQuit reaches every active behaviour.</summary>
+        public static void Quit()
+        {
+            foreach (var b in Behaviours())
+                if (b.isActiveAndEnabled)
+                    Call(b, "OnApplicationQuit");
+        }
+
         /// <summary>The texts a player sees: active Texts in hierarchy order.</summary>
         public static List<string> VisibleTexts() => Live().Where(g => g.transform.parent is null).SelectMany(g => g.Tree())
             .Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<UI.Text>())
