@@ -1,5 +1,6 @@
-// Unity engine stand-in: plain physics: box and sphere colliders, raycasts with layer masks, rigidbodies integrated
-// each fixed step, and wheel colliders that find the ground below them.
+// Unity engine stand-in: plain physics: box and sphere colliders, raycasts with layer masks (a ray starting inside a
+// collider does not hit it), rigidbodies integrated each fixed step that rest on wheels or on the collider below them,
+// and wheel colliders that find the ground below them.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -61,12 +62,12 @@ namespace UnityEngine
                 if (near > far)
                     return -1;
             }
-            if (far < 0)
+            if (far < 0 || near < 0)
                 return -1;
             Vector3 n = Vector3.zero;
             n[axis] = d[axis] > 0 ? -1 : 1;
             normal = transform.rotation * n;
-            return Math.Max(near, 0);
+            return near;
         }
     }
 
@@ -87,9 +88,8 @@ namespace UnityEngine
                 return -1;
             float t = -b - (float)Math.Sqrt(disc);
             if (t < 0)
-                t = q < 0 ? 0 : -1;
-            if (t >= 0)
-                normal = (origin + direction * t - c).normalized;
+                return -1;
+            normal = (origin + direction * t - c).normalized;
             return t;
         }
     }
@@ -190,7 +190,8 @@ namespace UnityEngine
                 return;
             }
             var wheels = gameObject.GetComponentsInChildren<WheelCollider>();
-            bool grounded = wheels.Any(w => w.isGrounded);
+            bool grounded = wheels.Length > 0 ? wheels.Any(w => w.isGrounded)
+                : Physics.Cast(transform.position + Vector3.up * 0.5f, Vector3.down, 0.55f, ~0, c => c.attachedRigidbody == this, out _);
             Vector3 acceleration = _force / mass + (useGravity && !grounded ? Physics.gravity : Vector3.zero);
             foreach (var w in wheels.Where(w => w.isGrounded))
                 acceleration += transform.forward * (w.motorTorque / Math.Max(w.radius, 0.01f)) / mass

@@ -46,6 +46,18 @@ namespace UnityEngine
         public void SetTrigger(string name) => _bools[name] = true;
     }
 
+    public class AudioSource : Behaviour
+    {
+        public AudioClip clip;
+        public bool loop;
+        public float volume = 1;
+        public float pitch = 1;
+        public bool isPlaying { get; private set; }
+
+        public void Play() => isPlaying = true;
+        public void Stop() => isPlaying = false;
+    }
+
     public static class Gizmos
     {
         public static Color color { get; set; }
