@@ -1,5 +1,8 @@
 using UnityEngine;
 
+/// <summary>
+/// Anything a battle can destroy. It stops being active once, and that once is reported with its killer.
+/// </summary>
 public class DestroybleObject : MonoBehaviour
 {
     public enum ObjectType
@@ -19,4 +22,19 @@ public class DestroybleObject : MonoBehaviour
 
     public ObjectType Type;
     public Faction faction;
+    public Price[] Reward;
+    public bool isTarget;
+
+    public bool isActive { get; protected set; } = true;
+
+    protected virtual void Die(DestroybleObject killer, Weapon.WeaponType weaponType)
+    {
+        isActive = false;
+        ReportDestroyed(killer, weaponType);
+    }
+
+    private void ReportDestroyed(DestroybleObject killer, Weapon.WeaponType weaponType)
+    {
+        PlayerStatsCounter.DestroyObject(this, killer, weaponType);
+    }
 }

@@ -30,4 +30,10 @@ public class TankParams
     public string Name;
     public int ID;
     public RequirementType Requirements;
+    public float Acceleration;
+    public float MaxSpeed;
+    /// <summary>
+    /// Hull turn, in radians per second.
+    /// </summary>
+    public float RotateSpeed;
 }

@@ -17,4 +17,12 @@ public static class Utils
         }
         return list;
     }
+
+    /// <summary>
+    /// Each Euler angle wrapped into (-180, 180], so limits can be compared with it.
+    /// </summary>
+    public static Vector3 NormolizedAngle(Vector3 angles)
+    {
+        return new Vector3(Mathf.DeltaAngle(0, angles.x), Mathf.DeltaAngle(0, angles.y), Mathf.DeltaAngle(0, angles.z));
+    }
 }

@@ -1,5 +1,8 @@
 using UnityEngine;
 
+/// <summary>
+/// One of a tank's guns: its place, what it fires, the hit points a hit takes and the seconds between shots.
+/// </summary>
 public class Weapon : MonoBehaviour
 {
     public enum WeaponType
@@ -9,4 +12,16 @@ public class Weapon : MonoBehaviour
         Machinegun,
         Ram
     }
+
+    public enum WeaponPlace
+    {
+        SpecialGun,
+        Machinegun
+    }
+
+    public WeaponPlace Place;
+    public WeaponType Type;
+    public WeaponObject WeaponObject;
+    public float Damage;
+    public float Delay;
 }
