@@ -281,7 +281,7 @@ public class TankLegs : MonoBehaviour, ITankMove {
             else
                 _gunAngle.x = 0;
 
-            pupmp.localEulerAngles -= _gunAngle;
+            pupmp.localEulerAngles -= new Vector3(_gunAngle.x, 0, 0);
 
             _gunAngle = Utils.NormolizedAngle(pupmp.localEulerAngles);
             // Pitch is clamped to the weapon's limits, which are held in the y component of

@@ -279,7 +279,7 @@ public class TankPhysics : MonoBehaviour, ITankMove {
 			else
 				_gunAngle.x = 0;
 			
-			pupmp.localEulerAngles -= _gunAngle;
+			pupmp.localEulerAngles -= new Vector3(_gunAngle.x, 0, 0);
 			
 			_gunAngle = Utils.NormolizedAngle(pupmp.localEulerAngles);
 			if (_gunAngle.x > _weaponController.CurrentWeapons[Weapon.WeaponPlace.SpecialGun].WeaponObject.MaxAngle.y)
