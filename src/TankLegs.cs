@@ -69,6 +69,7 @@ public class TankLegs : MonoBehaviour, ITankMove {
         StopWheels(true);
 
         _moveControll = bodyMove;
+        _isBot = isBot;
         _tankController = GetComponent<TankController>();
         _weaponController = GetComponent<WeaponController>();
         _targetingTransform = _tankController.TargettingTransform;

@@ -55,6 +55,7 @@ public class TankPhysics : MonoBehaviour, ITankMove {
 		StopWheels(true);
 
 		_moveControll = bodyMove;
+		_isBot = isBot;
 		_tankController = GetComponent<TankController>();
         _weaponController = GetComponent<WeaponController>();
 		_targetingTransform = _tankController.TargettingTransform;

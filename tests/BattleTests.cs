@@ -188,6 +188,8 @@ public class BattleTests : GameTest
             return duelist;
         }
         var bot = Bot(Vector3.zero, 1);
+        // On the bots' side, so the bot's turret leaves it alone.
+        Target(25, 20, WorldController.PlayerTargets);
         // Out of the shooting range, this one only aims.
         var weak = Bot(new Vector3(30, 0, 340), 0);
         weak.LockMind(TankDuelist.DuelistBehavior.Stay, false);
