@@ -69,6 +69,7 @@ public class TankLegs : MonoBehaviour, ITankMove {
         StopWheels(true);
 
         _moveControll = bodyMove;
+        _isBot = isBot;
         _tankController = GetComponent<TankController>();
         _weaponController = GetComponent<WeaponController>();
         _targetingTransform = _tankController.TargettingTransform;
@@ -281,7 +282,7 @@ public class TankLegs : MonoBehaviour, ITankMove {
             else
                 _gunAngle.x = 0;
 
-            pupmp.localEulerAngles -= _gunAngle;
+            pupmp.localEulerAngles -= new Vector3(_gunAngle.x, 0, 0);
 
             _gunAngle = Utils.NormolizedAngle(pupmp.localEulerAngles);
             // Pitch is clamped to the weapon's limits, which are held in the y component of

@@ -55,6 +55,7 @@ public class TankPhysics : MonoBehaviour, ITankMove {
 		StopWheels(true);
 
 		_moveControll = bodyMove;
+		_isBot = isBot;
 		_tankController = GetComponent<TankController>();
         _weaponController = GetComponent<WeaponController>();
 		_targetingTransform = _tankController.TargettingTransform;
@@ -279,7 +280,7 @@ public class TankPhysics : MonoBehaviour, ITankMove {
 			else
 				_gunAngle.x = 0;
 			
-			pupmp.localEulerAngles -= _gunAngle;
+			pupmp.localEulerAngles -= new Vector3(_gunAngle.x, 0, 0);
 			
 			_gunAngle = Utils.NormolizedAngle(pupmp.localEulerAngles);
 			if (_gunAngle.x > _weaponController.CurrentWeapons[Weapon.WeaponPlace.SpecialGun].WeaponObject.MaxAngle.y)

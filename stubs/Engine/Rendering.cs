@@ -56,8 +56,12 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public bool loop;
+        public float volume = 1;
+        public float pitch = 1;
         public bool isPlaying { get; private set; }
+
         public void Play() => isPlaying = clip != null;
+        public void Stop() => isPlaying = false;
         public void PlayOneShot(AudioClip clip) { }
     }
 
