@@ -33,8 +33,12 @@ public class DestroybleObject : MonoBehaviour
         ReportDestroyed(killer, weaponType);
     }
 
+    /// <summary>
+    /// A kill made through the killer's sniper sight counts as a sniper shot.
+    /// </summary>
     private void ReportDestroyed(DestroybleObject killer, Weapon.WeaponType weaponType)
     {
-        PlayerStatsCounter.DestroyObject(this, killer, weaponType);
+        WeaponController weapons = killer != null ? killer.GetComponent<WeaponController>() : null;
+        GameController.ObjectDestroyed(this, killer, weaponType, weapons != null && weapons.SniperState);
     }
 }

@@ -3,7 +3,7 @@ using DG.Tweening;
 using UnityEngine;
 
 /// <summary>
-/// Fades an element in and out over a short time.
+/// Fades an element in and out over a short time, on unscaled time so it also plays while the game is stopped.
 /// </summary>
 public class ElementAnimator : MonoBehaviour
 {
@@ -34,13 +34,13 @@ public class ElementAnimator : MonoBehaviour
     {
         DOTween.Kill(Group);
         gameObject.SetActive(true);
-        Group.DOFade(1, Duration).OnComplete(() => OnShow?.Invoke());
+        Group.DOFade(1, Duration).SetUpdate(true).OnComplete(() => OnShow?.Invoke());
     }
 
     public void Hide(Action onHidden = null)
     {
         DOTween.Kill(Group);
-        Group.DOFade(0, Duration).OnComplete(() =>
+        Group.DOFade(0, Duration).SetUpdate(true).OnComplete(() =>
         {
             gameObject.SetActive(false);
             OnHide?.Invoke();

@@ -111,7 +111,7 @@ public class GameController : MonoBehaviour {
 		GameStatsCounter = new GameStatsCounter();
 
 		
-		if (MissionData.Missions[StaticData.CurrentMission].Type == Mission.MissionType.Battle)
+		if (MissionData.Missions[StaticData.CurrentMission].Type == Mission.MissionType.Deathmatch)
 		{
 			if (!PolygonTutorial.isActive)
 			{
@@ -151,7 +151,7 @@ public class GameController : MonoBehaviour {
 		FirstBattleTracker.StopTracker();
 		switch (MissionData.Missions[StaticData.CurrentMission].Type)
 		{
-			case Mission.MissionType.Battle:
+			case Mission.MissionType.Deathmatch:
 				DeathmatchStatistics.ShowResult();
 				break;
 		}
@@ -188,7 +188,7 @@ public class GameController : MonoBehaviour {
 
 		switch (MissionData.Missions[StaticData.CurrentMission].Type)
 		{
-			case Mission.MissionType.Battle:
+			case Mission.MissionType.Deathmatch:
 
 				MapActiveObject playerSender = destroyedObject as MapActiveObject;
 				if (playerSender != null)

@@ -30,6 +30,7 @@ public class TankParams
     public string Name;
     public int ID;
     public RequirementType Requirements;
+    public GameObject Prefab;
     public float Acceleration;
     public float MaxSpeed;
     /// <summary>

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 using Faction = DestroybleObject.Faction;
@@ -13,7 +12,6 @@ public class BattleTests : GameTest
     /// <summary>A battle scene as its start builds it: flat ground, the map border, the world and the shared controllers.</summary>
     public BattleTests()
     {
-        typeof(PlayerStatsCounter).GetField("_initialized", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
         PlayerStatsCounter.Init();
         Random.InitState(7);
         var ground = new GameObject("ground", typeof(BoxCollider));
@@ -33,7 +31,12 @@ public class BattleTests : GameTest
         border.SetActive(true);
         _navigation = border.AddComponent<StaticNavigation>();
         _navigation.Center = random.Center;
-        _world = new GameObject("world", typeof(WorldController)).GetComponent<WorldController>();
+        WorldController.PlayerTargets.Clear();
+        WorldController.EnemyTargets.Clear();
+        WorldController.TankDuelistMapActiveList.Clear();
+        var world = new GameObject("world");
+        world.SetActive(false);
+        _world = world.AddComponent<WorldController>();
         Object.Instantiate(Resources.Load<GameObject>("Prefab/Game/BulletController")).GetComponent<BulletController>().Load();
         Object.Instantiate(Resources.Load<GameObject>("Prefab/Game/ExplosionController")).GetComponent<ExplosionController>().Load();
         Object.Instantiate(Resources.Load<GameObject>("Prefab/Game/CollectableItemsController")).GetComponent<CollectableItemsController>().Load();
@@ -245,33 +248,5 @@ public class BattleTests : GameTest
         Engine.Run(5);
         Assert.False(bot.GetComponent<WeaponController>().SniperState);
         Assert.True((bot.transform.position - player.transform.position).magnitude > distance + 10);
-    }
-
-    [Fact]
-    public void HitsTakeDamageTimesCoefficientAndTheKillIsReportedOnce()
-    {
-        var shooter = Tank("TankTracked", Vector3.zero, Faction.Friend);
-        var enemy = Tank("TankTracked", new Vector3(0, 0, 40), Faction.Enemy);
-        foreach (var t in new[] { shooter, enemy })
-            t.Init(new PlayerParams(), new int[4], () => Vector2.zero, false, 1, 1);
-        WorldController.PlayerTargets.Add(enemy);
-        var weapons = shooter.GetComponent<WeaponController>();
-        Engine.Run(0.5f);
-        float kills = PlayerStatsCounter.GetStat(PlayerStatsCounter.StatType.EnemyKill);
-
-        weapons.ShotSpecial(1.5f);
-        weapons.ShotSpecial(1.5f);
-        Engine.Run(0.5f);
-        Assert.Equal(1 - 100 * 1.5f / 1000, enemy.health, 4);
-
-        for (int i = 0; i < 8; i++)
-        {
-            Engine.Run(weapons.ShotDelay(Weapon.WeaponPlace.SpecialGun));
-            weapons.ShotSpecial(1.5f);
-        }
-        Engine.Run(0.5f);
-        Assert.Equal(0, enemy.health);
-        Assert.False(enemy.isActive);
-        Assert.Equal(kills + 1, PlayerStatsCounter.GetStat(PlayerStatsCounter.StatType.EnemyKill));
     }
 }

@@ -19,6 +19,8 @@ public abstract class GameTest
         SetStatic(typeof(DataBaseManager), "currentCommand", null);
         ((List<SQLCommand>)typeof(DataBaseManager).GetField("commandsQueue", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
         SetStatic(typeof(PlayerStatsCounter), "_initialized", false);
+        SetStatic(typeof(BotDifficulty), "current", null);
+        DataBaseManager.BotsParams.Clear();
     }
 
     protected static void SetStatic(Type type, string field, object value) =>

@@ -85,8 +85,8 @@ public class HangarTests : GameTest
     public void MissionCardsShowLocksPricesAndBonusesAndStartOnlyUnlocked()
     {
         SavePrefs.SetInt("LastMission", 7);
-        SceneManager.Register("Winter", () => { });
         StartHangar(level: 5);
+        SceneManager.Register("Winter", () => { });
         StaticData.CurrentScene = null;
         var window = Find<MissionChooseWindow>();
         window.ShowDM();
@@ -122,9 +122,9 @@ public class HangarTests : GameTest
     public void StartMissionFollowsTheTutorialFuelAndPremium()
     {
         int loaded = 0;
+        StartHangar();
         SceneManager.Register("Tutorial", () => loaded++);
         SceneManager.Register("Desert", () => loaded += 10);
-        StartHangar();
         var hangar = Find<HungarController>();
         StaticData.CurrentMission = 0;
 
@@ -170,6 +170,7 @@ public class HangarTests : GameTest
     [Fact]
     public void AdsSkipTheTutorialAndPremiumThenEveryThirdIsRewarded()
     {
+        SetStatic(typeof(HungarController), "_adCounter", 0);
         StaticData.Init();
         StaticData.PlayerParams.Level = 3;
         Assert.Equal("", Printed(HungarController.ShowAd));

@@ -1,0 +1,36 @@
+using System.Linq;
+using Dordevel;
+using UnityEngine;
+
+/// <summary>
+/// The tutorial ground, where destroyed tanks do not come back: once every enemy is destroyed the tutorial moves on
+/// (to 5 after the first visit, to 10 after the second) and the hangar loads.
+/// </summary>
+public class PolygonTutorial : MonoBehaviour
+{
+    public static PolygonTutorial instantiate;
+
+    public static bool isActive
+    {
+        get { return instantiate != null; }
+    }
+
+    private void Awake()
+    {
+        instantiate = this;
+    }
+
+    private void OnDestroy()
+    {
+        instantiate = null;
+    }
+
+    public void OnTargetDestroy(DestroybleObject target)
+    {
+        if (WorldController.PlayerTargets.Any(t => t.isActive))
+            return;
+        SavePrefs.SetInt("HungarTutorial", SavePrefs.GetInt("HungarTutorial", 0) < 5 ? 5 : 10);
+        StaticData.CurrentScene = "Hungar";
+        StaticController.LoadLevel.LoadScene();
+    }
+}
