@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// A destroyable object others aim at: its aim point, its colliders and its health, the share of its hit points
-/// left, from 1 down to 0, where it is destroyed.
+/// left, from 1 down to 0, where it is destroyed. The damage an attacker deals counts toward its match score.
 /// </summary>
 public class MapActiveObject : DestroybleObject
 {
@@ -28,7 +28,11 @@ public class MapActiveObject : DestroybleObject
     {
         if (!isActive)
             return;
+        float dealt = Mathf.Min(damage, health * MaxHealth * _healthKoef);
         health = Mathf.Max(0, health - damage / (MaxHealth * _healthKoef));
+        MapActiveObject attacker = sender as MapActiveObject;
+        if (attacker != null && attacker != this)
+            DeathmatchStatistics.AddValue(attacker, DeathmatchStatistics.StatParamType.Damage, dealt);
         if (health <= 0)
             Die(sender, weaponType);
     }

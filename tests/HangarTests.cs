@@ -254,6 +254,7 @@ public class HangarTests : GameTest
         Engine.Run(0.3f);
         Assert.True(arrived && !icons[0].gameObject.activeSelf);
 
+        UnityEngine.Random.InitState(1);
         MoneyMoveToAnimation.ExplosionToStatic(PlayerInfo.Param.PremiumMoney, 3, Vector3.zero, new Vector3(300, 0, 0));
         Assert.Equal(3, icons.Count(i => i.gameObject.activeSelf));
         Engine.Run(10);

@@ -19,6 +19,7 @@ public class MatchTests : GameTest
         StaticController.Load();
         Scenes.Register();
         StaticData.CurrentMission = 0;
+        Random.InitState(3);
         Scenes.BuildBattle(spawnPoints);
         Engine.Run(1.2f);
         _player = WorldController.PlayerMachine;
@@ -37,7 +38,7 @@ public class MatchTests : GameTest
         _bot.Reward = new[] { new Price { Type = PlayerInfo.Param.Money, Value = 100 } };
         _player.GetComponent<WeaponController>().SniperState = true;
         _bot.Damage(100000, _player, Weapon.WeaponType.Ram);
-        Assert.Equal((20f, 1f), (GetValue(_player, StatParamType.Score), GetValue(_player, StatParamType.Kill)));
+        Assert.Equal((_bot.MaxHealth * BotDifficulty.Health + 20, 1f), (GetValue(_player, StatParamType.Score), GetValue(_player, StatParamType.Kill)));
         Assert.Equal((1f, 600f), (PlayerStatsCounter.GetStat(PlayerStatsCounter.StatType.DeathMatchKill), PlayerInfo.Get(PlayerInfo.Param.Money)));
         Assert.EndsWith("Tester [kill] " + _bot.Name, WorldController.FightUi.BattleLogText.text);
         Engine.Run(10.8f);
@@ -75,7 +76,7 @@ public class MatchTests : GameTest
         Engine.Run(2);
         weapons.ShotSpecial(1.5f);
         Engine.Run(0.6f);
-        Assert.Equal(1 - 150 / (1000 * BotDifficulty.Health), _bot.health, 3);
+        Assert.Equal(1 - 150 / (_bot.MaxHealth * BotDifficulty.Health), _bot.health, 3);
         for (int i = 0; i < 20 && _bot.isActive; i++)
         {
             Engine.Run(weapons.ShotDelay(Weapon.WeaponPlace.SpecialGun));
