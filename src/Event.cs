@@ -22,12 +22,13 @@ public class Event<T>
     }
 }
 
-public class Event<T1, T2>
+/// <summary>
+/// An event with two values, heard as one pair.
+/// </summary>
+public class Event<T1, T2> : Event<(T1, T2)>
 {
-    private Action<T1, T2> _listeners;
-
     public void Invoke(T1 value1, T2 value2)
     {
-        _listeners?.Invoke(value1, value2);
+        Invoke((value1, value2));
     }
 }
