@@ -60,7 +60,7 @@ namespace UnityEngine
             if (!(original is GameObject) && !(original is Component))
             {
                 var copy = (Object)Activator.CreateInstance(original.GetType(), true);
-                CopyFields(original, copy, new Dictionary<object, object>(), false);
+                CopyFields(original, copy, new Dictionary<object, object>());
                 copy.name = original.name + "(Clone)";
                 return copy;
             }
@@ -70,7 +70,7 @@ namespace UnityEngine
             clone.name = source.name + "(Clone)";
             foreach (var pair in map.ToList())
                 if (pair.Key is Component c)
-                    CopyFields(c, pair.Value, map, true);
+                    CopyFields(c, pair.Value, map);
             if (parent != null)
                 clone.transform.SetParent(parent, worldStays);
             if (pose.HasValue)
@@ -123,7 +123,7 @@ namespace UnityEngine
             }
         }
 
-        internal static void CopyFields(object from, object to, Dictionary<object, object> map, bool engineOnlySerializable)
+        internal static void CopyFields(object from, object to, Dictionary<object, object> map)
         {
             foreach (var fi in SerializedFields(from.GetType()))
             {
