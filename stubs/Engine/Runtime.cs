@@ -61,16 +61,12 @@ namespace UnityEngine
         public static bool isFocused { get; internal set; } = true;
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
         public static bool isEditor => false;
-        public static bool isMobilePlatform => false;
-        public static int targetFrameRate { get; set; } = 60;
-        public static void OpenURL(string url) => Debug.Log("Open URL: " + url);
         public static void Quit() => Debug.Log("Application.Quit");
     }
 
     public static class Debug
     {
         public static void Log(object message) => Console.WriteLine(message);
-        public static void LogFormat(string format, params object[] args) => Console.WriteLine(format, args);
         public static void LogWarning(object message) => Console.WriteLine("Warning: " + message);
         public static void LogError(object message) => Console.Error.WriteLine("Error: " + message);
         public static void LogException(Exception e) => Console.Error.WriteLine(e);
@@ -89,7 +85,6 @@ namespace UnityEngine
 
         public static void Press(KeyCode key) => _pressed.Add(key);
 
-        public static bool GetKeyDown(KeyCode key) => Current(key);
         public static bool GetKeyUp(KeyCode key) => Current(key);
         public static bool GetKey(KeyCode key) => Current(key);
 
@@ -117,9 +112,6 @@ namespace UnityEngine
         public static float value => (float)_random.NextDouble();
         public static float Range(float min, float max) => min + (float)_random.NextDouble() * (max - min);
         public static int Range(int min, int max) => max <= min ? min : _random.Next(min, max);
-        public static Vector2 insideUnitCircle { get { float a = Range(0, 2 * Mathf.PI), r = Mathf.Sqrt(value); return new Vector2(Mathf.Cos(a) * r, Mathf.Sin(a) * r); } }
-        public static Vector3 onUnitSphere => new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f)).normalized;
-        public static Vector3 insideUnitSphere => onUnitSphere * value;
     }
 
     /// <summary>Kept in a file under Application.persistentDataPath.</summary>
@@ -178,12 +170,6 @@ namespace UnityEngine
         public static void DeleteKey(string key)
         {
             Values.Remove(key);
-            Save();
-        }
-
-        public static void DeleteAll()
-        {
-            Values.Clear();
             Save();
         }
 

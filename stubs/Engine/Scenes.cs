@@ -5,22 +5,14 @@ using System.Collections.Generic;
 
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
-    {
-        public string name;
-    }
-
     public static class SceneManager
     {
         private const int LoadFrames = 3;
         private static readonly Dictionary<string, Action> Builders = new Dictionary<string, Action>();
         private static (string name, AsyncOperation op, int frames)? _loading;
-        private static string _active = "";
 
         /// <summary>Stand-in only: what the host does for a scene: creates its objects.</summary>
         public static void Register(string name, Action builder) => Builders[name] = builder;
-
-        public static Scene GetActiveScene() => new Scene { name = _active };
 
         public static AsyncOperation LoadSceneAsync(string sceneName)
         {
@@ -44,7 +36,6 @@ namespace UnityEngine.SceneManagement
                 return;
             _loading = null;
             Engine.UnloadScene();
-            _active = name;
             Builders[name]();
             op.Complete();
         }
