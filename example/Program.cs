@@ -66,14 +66,26 @@ public static class Program
             argument = words[2];
         var target = UnityEngine.Object.FindObjectsOfType<Component>(true).Where(type.IsInstanceOfType)
             .OrderBy(c => c.gameObject.activeInHierarchy ? 0 : 1).ElementAt(n);
-        MethodInfo method = type.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public)
+        var methods = type.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public)
             .Where(m => m.Name == name[1] && m.GetParameters().Length <= 1)
-            .OrderBy(m => (m.GetParameters().Length == 1) == (argument != null) ? 0 : 1).First();
-        var parameters = method.GetParameters();
-        object[] values = parameters.Select(p => argument == null ? (p.ParameterType.IsValueType ? Activator.CreateInstance(p.ParameterType) : null)
-            : p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, argument)
-            : Convert.ChangeType(argument, p.ParameterType, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
-        method.Invoke(method.IsStatic ? null : target, values);
+            .OrderBy(m => (m.GetParameters().Length == 1) == (argument != null) ? 0 : 1);
+        foreach (MethodInfo method in methods)
+        {
+            object[] values;
+            try
+            {
+                values = method.GetParameters().Select(p => argument == null ? (p.ParameterType.IsValueType ? Activator.CreateInstance(p.ParameterType) : null)
+                    : p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, argument)
+                    : Convert.ChangeType(argument, p.ParameterType, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+            }
+            catch (Exception e) when (e is InvalidCastException || e is FormatException || e is ArgumentException)
+            {
+                continue; // the argument does not convert to this overload's parameter
+            }
+            method.Invoke(method.IsStatic ? null : target, values);
+            return;
+        }
+        throw new MissingMethodException(type.Name, name[1]);
     }
 
     private static void PrintScreen()

@@ -13,6 +13,7 @@ namespace Dordevel.UI
 
         public virtual void Show(object[] args = null)
         {
+            ScreenController.TakePlace(this);
             gameObject.SetActive(true);
         }
 

@@ -163,6 +163,7 @@ public class MissionChooseWindow : AbstractScreen
     public void SelectMission(Mission mission)
     {
         StaticData.CurrentMission = mission.ID;
+        SavePrefs.SetInt("LastMission", _missions.IndexOf(mission));
         HungarController.StartMission();
     }
 

@@ -28,18 +28,24 @@ namespace Dordevel.UI
             T screen = Find<T>();
             if (Initialized.Add(screen))
                 screen.Init();
-            if (screen is AbstractPanel)
-            {
-                screen.Show();
-                return;
-            }
+            screen.Show();
+        }
+
+        /// <summary>
+        /// A screen being shown takes the current one's place: that one is kept for Back and hidden.
+        /// </summary>
+        public static void TakePlace(IScreen screen)
+        {
             IScreen current = GetCurrentScreen();
-            if (current != null && !ReferenceEquals(current, screen))
+            if (ReferenceEquals(current, screen))
+                return;
+            if (current != null)
             {
                 History.Push(current);
                 ((Component)current).gameObject.SetActive(false);
             }
-            Open(screen);
+            _current = screen;
+            CurrentScreenChanged.Invoke(screen);
         }
 
         public static void GoBack()

@@ -50,6 +50,27 @@ public class HangarServerTests : ServerTest
     }
 
     [Fact]
+    public void NamePromptTakesANonBlankNameKeepsItAndSendsIt()
+    {
+        CheckVersion();
+        HangarTests.StartHangar(name: "");
+        var window = HangarTests.Find<PlayerNameWindow>();
+        Assert.Same(window, Dordevel.UI.ScreenController.GetCurrentScreen());
+        window.SetName(" ");
+        Assert.True(window.gameObject.activeSelf);
+
+        window.SetName("Iron Tanker");
+        Assert.False(window.gameObject.activeSelf);
+        Assert.Equal("Iron Tanker", HangarTests.Find<HungarTopBar>().PlayerName.GetComponentInChildren<NameTextField>().text);
+        string[] top = null;
+        DataBaseManager.GetTop((c, d) => top = d.Select(r => new DataBaseManager.PlayerSnapshotWithPlace(c, r).PlayerParams.Name).ToArray());
+        Assert.True(RunUntil(() => top != null));
+        Assert.Equal(new[] { "Iron Tanker" }, top);
+        StaticData.Init();
+        Assert.Equal("Iron Tanker", StaticData.PlayerParams.Name);
+    }
+
+    [Fact]
     public void ServerLeagueOnStartShowsTheUpOrDownWindow()
     {
         CheckVersion();

@@ -90,6 +90,7 @@ public class HangarTests : GameTest
         StaticData.CurrentScene = null;
         var window = Find<MissionChooseWindow>();
         window.ShowDM();
+        Assert.Same(window, ScreenController.GetCurrentScreen());
         var cards = window.MissionCards.GetComponentsInChildren<MissionChooseField>();
 
         Assert.Equal(("5", false), (cards[0].PriceText.text, cards[0].BonusField.activeSelf));
@@ -105,7 +106,7 @@ public class HangarTests : GameTest
         cards[2].Click();
         Assert.Null(StaticData.CurrentScene);
         cards[1].Click();
-        Assert.Equal("Winter", StaticData.CurrentScene);
+        Assert.Equal(("Winter", 1), (StaticData.CurrentScene, SavePrefs.GetInt("LastMission")));
         Assert.Equal(22, PlayerInfo.Get(PlayerInfo.Param.Fuel));
     }
 
