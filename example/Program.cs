@@ -13,7 +13,7 @@ public static class Program
         Application.persistentDataPath = Path.Combine(AppContext.BaseDirectory, "PlayerData");
         Scenes.Register();
         new GameObject("GameLauncher", typeof(GameLauncher));
-        Engine.Run(0.06f);
+        Engine.Run(0.1f);
         PrintScreen();
         Engine.Run(3);
         PrintScreen();

@@ -48,6 +48,8 @@ public class BulletController : MonoBehaviour
         bullet.Transform.position = weapon.WeaponObject.FirePoint.position;
         bullet.Transform.rotation = weapon.WeaponObject.FirePoint.rotation;
         bullet.Transform.gameObject.SetActive(true);
+        if (sender == WorldController.PlayerMachine)
+            PlayerStatsCounter.AddStat(PlayerStatsCounter.StatType.BulletShot);
     }
 
     private void FixedUpdate()
@@ -63,6 +65,8 @@ public class BulletController : MonoBehaviour
             {
                 bullet.Transform.gameObject.SetActive(false);
                 MapActiveObject target = hit.collider.GetComponentInParent<MapActiveObject>();
+                if (target != null && bullet.Sender == WorldController.PlayerMachine && target.faction == DestroybleObject.Faction.Enemy)
+                    PlayerStatsCounter.AddStat(PlayerStatsCounter.StatType.BulletHit);
                 if (target != null)
                     target.Damage(bullet.Damage, bullet.Sender, bullet.Weapon.Type);
                 if (bullet.Weapon.Type == Weapon.WeaponType.Cannon)

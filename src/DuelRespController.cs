@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -9,9 +10,17 @@ public class DuelRespController : MonoBehaviour
 {
     public Transform[] RespPoints;
 
+    private readonly Dictionary<TankController, Coroutine> _pending = new Dictionary<TankController, Coroutine>();
+
+    /// <summary>
+    /// A new respawn of a tank, such as a paid one, replaces the one still pending for it.
+    /// </summary>
     public void Resp(DestroybleObject target, float delay, Action onRespawned = null)
     {
-        StartCoroutine(Respawn(target.GetComponent<TankController>(), delay, onRespawned));
+        TankController tank = target.GetComponent<TankController>();
+        if (_pending.TryGetValue(tank, out Coroutine pending))
+            StopCoroutine(pending);
+        _pending[tank] = StartCoroutine(Respawn(tank, delay, onRespawned));
     }
 
     private IEnumerator Respawn(TankController tank, float delay, Action onRespawned)

@@ -497,8 +497,7 @@ public class GameStatsCounter
 	}
 
 	/// <summary>
-	/// This Add already records MoneyGain and PremiumMoneyGain in PlayerStatsCounter through
-	/// Add(StatType, float), and then records them again. Fuel rewards are ignored here.
+	/// Fuel rewards are ignored here.
 	/// </summary>
 	public void Add(Price reward)
 	{
@@ -506,11 +505,9 @@ public class GameStatsCounter
 		{
 			case PlayerInfo.Param.Money:
 				Add(StatType.MoneyGain, reward.Value);
-				PlayerStatsCounter.AddStat(PlayerStatsCounter.StatType.MoneyGain, reward.Value);
 				break;
 			case PlayerInfo.Param.PremiumMoney:
 				Add(StatType.PremiunMoneyGain, reward.Value);
-				PlayerStatsCounter.AddStat(PlayerStatsCounter.StatType.PremiumMoneyGain, reward.Value);
 				break;
 			case PlayerInfo.Param.Experience:
 				Add(StatType.ExperienceGain, reward.Value);

@@ -35,11 +35,11 @@ public class MatchTests : GameTest
         Assert.Contains("battle_start count=1", log);
         Assert.Equal(1, PlayerStatsCounter.GetStat(PlayerStatsCounter.StatType.DeathMatchStart));
 
-        _bot.Reward = new[] { new Price { Type = PlayerInfo.Param.Money, Value = 100 } };
         _player.GetComponent<WeaponController>().SniperState = true;
         _bot.Damage(100000, _player, Weapon.WeaponType.Ram);
         Assert.Equal((_bot.MaxHealth * BotDifficulty.Health + 20, 1f), (GetValue(_player, StatParamType.Score), GetValue(_player, StatParamType.Kill)));
-        Assert.Equal((1f, 600f), (PlayerStatsCounter.GetStat(PlayerStatsCounter.StatType.DeathMatchKill), PlayerInfo.Get(PlayerInfo.Param.Money)));
+        Assert.Equal((1f, 550f), (PlayerStatsCounter.GetStat(PlayerStatsCounter.StatType.DeathMatchKill), PlayerInfo.Get(PlayerInfo.Param.Money)));
+        Assert.Equal(50, PlayerStatsCounter.GetStat(PlayerStatsCounter.StatType.MoneyGain));
         Assert.EndsWith("Tester [kill] " + _bot.Name, WorldController.FightUi.BattleLogText.text);
         Engine.Run(10.8f);
         Assert.False(_bot.isActive);
@@ -77,6 +77,7 @@ public class MatchTests : GameTest
         weapons.ShotSpecial(1.5f);
         Engine.Run(0.6f);
         Assert.Equal(1 - 150 / (_bot.MaxHealth * BotDifficulty.Health), _bot.health, 3);
+        Assert.Equal((1f, 1f), (PlayerStatsCounter.GetStat(PlayerStatsCounter.StatType.BulletShot), PlayerStatsCounter.GetStat(PlayerStatsCounter.StatType.BulletHit)));
         for (int i = 0; i < 20 && _bot.isActive; i++)
         {
             Engine.Run(weapons.ShotDelay(Weapon.WeaponPlace.SpecialGun));
@@ -118,6 +119,9 @@ public class MatchTests : GameTest
         window.Restore();
         Engine.Run(0.1f);
         Assert.Equal((true, 0f), (_player.isActive, PlayerInfo.Get(PlayerInfo.Param.PremiumMoney)));
+        _player.Damage(100, strongest, Weapon.WeaponType.Cannon);
+        Engine.Run(11);
+        Assert.True(_player.health < 1);
 
         GameController.instance.GameOver();
         Engine.Run(3);

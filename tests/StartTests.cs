@@ -1,3 +1,4 @@
+using Dordevel;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -9,7 +10,7 @@ public class StartTests : ServerTest
     {
         Scenes.Register();
         new GameObject("GameLauncher", typeof(GameLauncher));
-        Engine.Run(0.06f);
+        Engine.Run(0.1f);
         Assert.Contains("LOADING", Engine.VisibleTexts());
         Engine.Run(3);
 
@@ -20,5 +21,26 @@ public class StartTests : ServerTest
         Assert.Contains("Enter your name", texts);
         Assert.True(DataBasePing.IsOnline);
         Assert.Equal(Color.green, HangarTests.Find<HungarTopBarNameField>().transform.Find("Online").GetComponent<Image>().color);
+    }
+
+    [Fact]
+    public void StartOnANewDeviceTakesTheNewerCloudSave()
+    {
+        CheckVersion();
+        StaticData.PlayerParams.Level = 3;
+        PlayerInfo.Add(PlayerInfo.Param.Money, 250);
+        PlayerStatsCounter.AddStat(PlayerStatsCounter.StatType.MoneyGain, 120);
+        StaticData.Save();
+        bool synced = false;
+        SavePrefs.SaveToCloud(() => synced = true);
+        RunUntil(() => synced);
+
+        Application.persistentDataPath += "-new-device";
+        SetStatic(typeof(PlayerStatsCounter), "_initialized", false);
+        Scenes.Register();
+        new GameObject("GameLauncher", typeof(GameLauncher));
+        Engine.Run(3);
+        Assert.Contains("Lv. 3", Engine.VisibleTexts());
+        Assert.Equal((750f, 120f), (PlayerInfo.Get(PlayerInfo.Param.Money), PlayerStatsCounter.GetStat(PlayerStatsCounter.StatType.MoneyGain)));
     }
 }
