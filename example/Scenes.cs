@@ -1,6 +1,7 @@
 // The host's part of the scenes: what each scene the game loads holds, created and wired as the editor would.
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 
 public static class Scenes
 {
@@ -77,10 +78,16 @@ public static class Scenes
         return controller;
     }
 
-    /// <summary>The tutorial ground: a small battle against two bots.</summary>
+    /// <summary>The tutorial ground: a small battle against two bots, with the arrow over the enemy to destroy, facing the
+    /// camera.</summary>
     public static void BuildTutorial()
     {
-        new GameObject("PolygonTutorial").AddComponent<PolygonTutorial>();
+        var arrow = new GameObject("TargetArrow", typeof(Billboard)).AddComponent<PolygonTutorialTargetArrow>();
+        arrow.transform.localScale = Vector3.one * 0.05f;
+        arrow.Image = new GameObject("Image", typeof(RectTransform), typeof(Image)).GetComponent<Image>();
+        arrow.Image.transform.SetParent(arrow.transform, false);
+        arrow.Image.transform.localPosition = new Vector3(0, 100, 0);
+        new GameObject("PolygonTutorial").AddComponent<PolygonTutorial>().TargetArrow = arrow;
         BuildBattle(3);
     }
 }

@@ -4,11 +4,13 @@ using UnityEngine;
 
 /// <summary>
 /// The tutorial ground, where destroyed tanks do not come back: once every enemy is destroyed the tutorial moves on
-/// (to 5 after the first visit, to 10 after the second) and the hangar loads.
+/// (to 5 after the first visit, to 10 after the second) and the hangar loads. Until then the arrow points at a live enemy.
 /// </summary>
 public class PolygonTutorial : MonoBehaviour
 {
     public static PolygonTutorial instantiate;
+
+    public PolygonTutorialTargetArrow TargetArrow;
 
     public static bool isActive
     {
@@ -20,6 +22,12 @@ public class PolygonTutorial : MonoBehaviour
         instantiate = this;
     }
 
+    private void Start()
+    {
+        TargetArrow.Init();
+        TargetArrow.Show(WorldController.PlayerTargets.First(t => t.isActive).transform);
+    }
+
     private void OnDestroy()
     {
         instantiate = null;
@@ -27,8 +35,12 @@ public class PolygonTutorial : MonoBehaviour
 
     public void OnTargetDestroy(DestroybleObject target)
     {
-        if (WorldController.PlayerTargets.Any(t => t.isActive))
+        MapActiveObject next = WorldController.PlayerTargets.FirstOrDefault(t => t.isActive);
+        if (next != null)
+        {
+            TargetArrow.Show(next.transform);
             return;
+        }
         SavePrefs.SetInt("HungarTutorial", SavePrefs.GetInt("HungarTutorial", 0) < 5 ? 5 : 10);
         StaticData.CurrentScene = "Hungar";
         StaticController.LoadLevel.LoadScene();

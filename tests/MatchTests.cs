@@ -150,9 +150,16 @@ public class MatchTests : GameTest
         Engine.Run(1.2f);
         Assert.NotSame(first, WorldController.PlayerMachine);
         Assert.True(PolygonTutorial.isActive);
+        var arrow = PolygonTutorial.instantiate.TargetArrow;
+        var enemies = WorldController.PlayerTargets.ToList();
+        Assert.True(arrow.gameObject.activeSelf);
+        Assert.InRange(Vector3.Distance(enemies[0].transform.position, arrow.transform.position), 0, 1);
 
-        foreach (var enemy in WorldController.PlayerTargets.ToList())
-            enemy.Damage(100000, WorldController.PlayerMachine, Weapon.WeaponType.Cannon);
+        enemies[0].Damage(100000, WorldController.PlayerMachine, Weapon.WeaponType.Cannon);
+        Engine.Run(0.1f);
+        Assert.True(arrow.gameObject.activeSelf);
+        Assert.InRange(Vector3.Distance(enemies[1].transform.position, arrow.transform.position), 0, 1);
+        enemies[1].Damage(100000, WorldController.PlayerMachine, Weapon.WeaponType.Cannon);
         Assert.Equal(("Hungar", 5), (StaticData.CurrentScene, SavePrefs.GetInt("HungarTutorial")));
         Engine.Run(0.5f);
         Assert.NotNull(GameObject.Find("hangar"));
