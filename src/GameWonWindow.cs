@@ -19,9 +19,9 @@ public class GameWonWindow : BasePopup
         GameWonWindow window = Open<GameWonWindow>();
         window._gameController = gameController;
         window.Title.text = Localizator.s(won ? "Victory" : "Defeat").ToUpper();
-        window.Money.text = "+" + GameController.GameStatsCounter.GetStats(GameStatsCounter.StatType.MoneyGain);
-        window.Crystals.text = "+" + GameController.GameStatsCounter.GetStats(GameStatsCounter.StatType.PremiunMoneyGain);
-        window.Experience.text = "+" + DeathmatchStatistics.GetValue(WorldController.PlayerMachine, DeathmatchStatistics.StatParamType.Score);
+        window.Money.text = "+" + GameController.GameStatsCounter.GetStats(GameStatsCounter.StatType.MoneyGain).ToString("F0");
+        window.Crystals.text = "+" + GameController.GameStatsCounter.GetStats(GameStatsCounter.StatType.PremiunMoneyGain).ToString("F0");
+        window.Experience.text = "+" + DeathmatchStatistics.GetValue(WorldController.PlayerMachine, DeathmatchStatistics.StatParamType.Score).ToString("F0");
 
         if (won)
             PlayerStatsCounter.AddStat(PlayerStatsCounter.StatType.DeathMatchWon);

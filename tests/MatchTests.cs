@@ -94,7 +94,7 @@ public class MatchTests : GameTest
         StartMatch(4);
         var strongest = (MapActiveObject)WorldController.PlayerTargets[1];
         AddValue(strongest, StatParamType.Score, 30);
-        AddValue(_player, StatParamType.Score, 10);
+        AddValue(_player, StatParamType.Score, 10.4f);
         FightMedalsCounter.AddKill(strongest, _player);
         WorldController.FightUi.ShowStatistics();
         Engine.Run(0.5f);
@@ -129,7 +129,7 @@ public class MatchTests : GameTest
         window.Hungar();
         Engine.Run(0.5f);
         var won = Object.FindObjectOfType<GameWonWindow>();
-        Assert.Equal("DEFEAT", won.Title.text);
+        Assert.Equal(("DEFEAT", "+" + window.Elements.First(e => e.Name.text == "Tester").Score.text), (won.Title.text, won.Experience.text));
         Assert.Equal(0, PlayerStatsCounter.GetStat(PlayerStatsCounter.StatType.DeathMatchWon));
         Assert.True(PlayerPrefs.HasKey("BotDifficultyMatchesHistory"));
     }
