@@ -10,15 +10,6 @@ namespace DG.Tweening
 {
     public delegate void TweenCallback();
 
-    public enum Ease
-    {
-        Linear,
-        InQuad,
-        OutQuad,
-        InOutQuad,
-        OutBack
-    }
-
     public abstract class Tween
     {
         internal float Duration;
@@ -26,13 +17,8 @@ namespace DG.Tweening
         internal float Delay;
         internal bool IgnoreTimeScale;
         internal bool Killed;
-        internal bool Nested;
         internal TweenCallback Completed;
-        internal TweenCallback Updated;
         internal object Target;
-
-        public bool IsActive() => !Killed;
-        public bool IsPlaying() => !Killed;
 
         /// <summary>Moves the tween to time t (from its start); returns true when it has ended.</summary>
         internal bool Goto(float t)
@@ -49,7 +35,6 @@ namespace DG.Tweening
             if (local < 0)
                 return false;
             Apply(Duration <= 0 ? 1 : Mathf.Clamp01(local / Duration), local);
-            Updated?.Invoke();
             if (local < Duration)
                 return false;
             Killed = true;
@@ -58,7 +43,7 @@ namespace DG.Tweening
         }
 
         internal abstract void Apply(float k, float local);
-        internal virtual float Total => Delay + Duration;
+        internal float Total => Delay + Duration;
     }
 
     public class Tweener : Tween
@@ -78,14 +63,12 @@ namespace DG.Tweening
     public class Sequence : Tween
     {
         private readonly List<(float at, Tween tween)> _items = new List<(float, Tween)>();
-        private readonly List<(float at, TweenCallback callback)> _callbacks = new List<(float, TweenCallback)>();
         private float _lastStart;
 
         internal Sequence() { }
 
         internal void Add(float at, Tween t)
         {
-            t.Nested = true;
             DOTween.Remove(t);
             _items.Add((at, t));
             Duration = Math.Max(Duration, at + t.Total);
@@ -104,34 +87,11 @@ namespace DG.Tweening
             return this;
         }
 
-        public Sequence Insert(float at, Tween t)
-        {
-            Add(at, t);
-            return this;
-        }
-
-        public Sequence AppendInterval(float interval)
-        {
-            Duration += interval;
-            return this;
-        }
-
-        public Sequence AppendCallback(TweenCallback callback)
-        {
-            _callbacks.Add((Duration, callback));
-            return this;
-        }
-
         internal override void Apply(float k, float local)
         {
             foreach (var (at, tween) in _items)
                 if (local >= at && !tween.Killed)
                     tween.Goto(local - at);
-            foreach (var c in _callbacks.Where(c => local >= c.at).ToList())
-            {
-                _callbacks.Remove(c);
-                c.callback();
-            }
         }
 
         internal void KillItems()
@@ -217,25 +177,12 @@ namespace DG.Tweening
             return t;
         }
 
-        public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween
-        {
-            t.Updated = action;
-            return t;
-        }
-
-        public static T SetDelay<T>(this T t, float delay) where T : Tween
-        {
-            t.Delay = delay;
-            return t;
-        }
-
         public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween
         {
             t.IgnoreTimeScale = isIndependentUpdate;
             return t;
         }
 
-        public static T SetEase<T>(this T t, Ease ease) where T : Tween => t;
         public static T SetTarget<T>(this T t, object target) where T : Tween
         {
             t.Target = target;
@@ -256,17 +203,12 @@ namespace DG.Tweening
             t.Killed = true;
             (t as Sequence)?.KillItems();
         }
-
-        public static void Complete(this Tween t) => t.Kill(true);
     }
 
     public static class ShortcutExtensions
     {
         public static Tweener DOColor(this Graphic g, Color end, float duration) =>
             DOTween.To(g, () => g.color, c => g.color = c, end, duration, Color.Lerp);
-
-        public static Tweener DOFade(this Graphic g, float end, float duration) =>
-            DOTween.To(g, () => g.color.a, a => g.color = new Color(g.color.r, g.color.g, g.color.b, a), end, duration, Mathf.Lerp);
 
         public static Tweener DOFade(this CanvasGroup g, float end, float duration) =>
             DOTween.To(g, () => g.alpha, a => g.alpha = a, end, duration, Mathf.Lerp);

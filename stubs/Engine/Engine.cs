@@ -203,18 +203,6 @@ namespace UnityEngine
             return c;
         }
 
-        internal static void StopCoroutine(Coroutine c)
-        {
-            if (c != null)
-                c.Done = true;
-        }
-
-        internal static void StopCoroutine(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (var c in _coroutines.Where(c => c.Owner == owner && c.Root == routine))
-                c.Done = true;
-        }
-
         internal static void StopCoroutines(Behaviour owner)
         {
             foreach (var c in _coroutines.Where(c => ReferenceEquals(c.Owner, owner)))
@@ -243,14 +231,12 @@ namespace UnityEngine
         private readonly Stack<IEnumerator> _stack = new Stack<IEnumerator>();
         private float _until;
         internal readonly MonoBehaviour Owner;
-        internal readonly IEnumerator Root;
         internal object Wait;
         internal bool Done;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             Owner = owner;
-            Root = routine;
             _stack.Push(routine);
         }
 
@@ -320,10 +306,6 @@ namespace UnityEngine
     {
     }
 
-    public sealed class WaitForFixedUpdate : YieldInstruction
-    {
-    }
-
     public abstract class CustomYieldInstruction : IEnumerator
     {
         public abstract bool keepWaiting { get; }
@@ -336,8 +318,6 @@ namespace UnityEngine
     {
         public bool isDone { get; internal set; }
         public float progress { get; internal set; }
-        public bool allowSceneActivation { get; set; } = true;
-        public event Action<AsyncOperation> completed;
-        internal void Complete() { progress = 1; isDone = true; completed?.Invoke(this); }
+        internal void Complete() { progress = 1; isDone = true; }
     }
 }

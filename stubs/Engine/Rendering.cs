@@ -15,48 +15,33 @@ namespace UnityEngine
     public class Material : Object
     {
         public Vector2 mainTextureOffset;
-        public Color color = Color.white;
-        public Texture mainTexture;
 
         internal Material() { }
-        public Material(Material source) { mainTextureOffset = source.mainTextureOffset; color = source.color; mainTexture = source.mainTexture; }
+        public Material(Material source) { mainTextureOffset = source.mainTextureOffset; }
     }
 
-    public class Renderer : Component
+    public class MeshRenderer : Component
     {
-        public bool enabled = true;
         public Material material;
-        public Material sharedMaterial { get => material; set => material = value; }
-    }
-
-    public class MeshRenderer : Renderer
-    {
     }
 
     public class Animator : Behaviour
     {
         private readonly Dictionary<string, float> _floats = new Dictionary<string, float>();
-        private readonly Dictionary<string, bool> _bools = new Dictionary<string, bool>();
-        public float speed = 1;
 
         public float GetFloat(string name) => _floats.TryGetValue(name, out var v) ? v : 0;
         public void SetFloat(string name, float value) => _floats[name] = value;
-        public bool GetBool(string name) => _bools.TryGetValue(name, out var v) && v;
-        public void SetBool(string name, bool value) => _bools[name] = value;
-        public void SetTrigger(string name) => _bools[name] = true;
     }
 
     public class Animation : Behaviour
     {
-        public bool isPlaying { get; private set; }
-        public bool Play() => isPlaying = true;
+        public bool Play() => true;
     }
 
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
         public bool loop;
-        public float volume = 1;
         public float pitch = 1;
         public bool isPlaying { get; private set; }
 
@@ -75,6 +60,5 @@ namespace UnityEngine
         public static Color color { get; set; }
         public static void DrawSphere(Vector3 center, float radius) { }
         public static void DrawWireSphere(Vector3 center, float radius) { }
-        public static void DrawLine(Vector3 from, Vector3 to) { }
     }
 }

@@ -36,13 +36,6 @@ namespace UnityEngine
         }
     }
 
-    public enum RuntimePlatform
-    {
-        LinuxPlayer,
-        Android,
-        IPhonePlayer
-    }
-
     public enum SystemLanguage
     {
         Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese,
@@ -57,17 +50,12 @@ namespace UnityEngine
         public static string persistentDataPath { get; set; } = Path.Combine(Path.GetTempPath(), "game-data");
         /// <summary>Set by the host: the client version the server's versions are compared with.</summary>
         public static string version { get; set; } = "1.0";
-        public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
         public static bool isFocused { get; internal set; } = true;
-        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
-        public static bool isEditor => false;
-        public static void Quit() => Debug.Log("Application.Quit");
     }
 
     public static class Debug
     {
         public static void Log(object message) => Console.WriteLine(message);
-        public static void LogWarning(object message) => Console.WriteLine("Warning: " + message);
         public static void LogError(object message) => Console.Error.WriteLine("Error: " + message);
         public static void LogException(Exception e) => Console.Error.WriteLine(e);
     }
@@ -86,7 +74,6 @@ namespace UnityEngine
         public static void Press(KeyCode key) => _pressed.Add(key);
 
         public static bool GetKeyUp(KeyCode key) => Current(key);
-        public static bool GetKey(KeyCode key) => Current(key);
 
         private static bool Current(KeyCode key)
         {
@@ -160,18 +147,8 @@ namespace UnityEngine
         public static string GetString(string key, string def = "") => Values.TryGetValue(key, out var v) ? v : def;
         public static int GetInt(string key, int def = 0) => Values.TryGetValue(key, out var v) && int.TryParse(v, out int i) ? i : def;
 
-        public static float GetFloat(string key, float def = 0) =>
-            Values.TryGetValue(key, out var v) && float.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out float f) ? f : def;
-
         public static void SetString(string key, string value) => Set(key, value ?? "");
         public static void SetInt(string key, int value) => Set(key, value.ToString(CultureInfo.InvariantCulture));
-        public static void SetFloat(string key, float value) => Set(key, value.ToString("R", CultureInfo.InvariantCulture));
-
-        public static void DeleteKey(string key)
-        {
-            Values.Remove(key);
-            Save();
-        }
 
         private static void Set(string key, string value)
         {
