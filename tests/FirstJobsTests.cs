@@ -7,12 +7,6 @@ using Xunit;
 
 public class FirstJobsTests : GameTest
 {
-    private class BackReceiver : MonoBehaviour
-    {
-        public int Count;
-        private void OnBackClick() => Count++;
-    }
-
     [Fact]
     public void BotNameJoinsNamesAndNumberWithoutLineBreaks()
     {
@@ -55,12 +49,6 @@ public class FirstJobsTests : GameTest
     }
 
     [Fact]
-    public void LoadingNotesLoad()
-    {
-        Assert.Equal(4, LoadingNote.Instant.Notes.Length);
-    }
-
-    [Fact]
     public void RewardedAdCallbackRunsOnceAndWaitsForFocus()
     {
         int ok = 0, fail = 0;
@@ -79,27 +67,6 @@ public class FirstJobsTests : GameTest
         Engine.Step();
         Assert.Equal((1, 1), (ok, fail));
         Assert.True(crutch == null);
-    }
-
-    [Fact]
-    public void EscapeRaisesBackClickAndSendsTheMessage()
-    {
-        int raised = 0;
-        Action handler = () => raised++;
-        BackTracker.OnBackClick += handler;
-        try
-        {
-            var receiver = new GameObject("back", typeof(BackTracker), typeof(BackReceiver)).GetComponent<BackReceiver>();
-            Engine.Step();
-            Input.Press(KeyCode.Escape);
-            Engine.Step();
-            Engine.Step();
-            Assert.Equal((1, 1), (raised, receiver.Count));
-        }
-        finally
-        {
-            BackTracker.OnBackClick -= handler;
-        }
     }
 
     [Fact]

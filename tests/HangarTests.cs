@@ -66,6 +66,29 @@ public class HangarTests : GameTest
     }
 
     [Fact]
+    public void EscapeRaisesBackClickAndTheTopBarGoesBack()
+    {
+        int raised = 0;
+        Action handler = () => raised++;
+        BackTracker.OnBackClick += handler;
+        try
+        {
+            StartHangar();
+            Find<HungarTopBar>().Leaderboard();
+            Engine.Step();
+            Input.Press(KeyCode.Escape);
+            Engine.Step();
+            Engine.Step();
+            Assert.Equal(1, raised);
+            Assert.IsType<HungarBottomBar>(ScreenController.GetCurrentScreen());
+        }
+        finally
+        {
+            BackTracker.OnBackClick -= handler;
+        }
+    }
+
+    [Fact]
     public void PremiumCountdownAndCrown()
     {
         StartHangar();
@@ -107,15 +130,10 @@ public class HangarTests : GameTest
         cards[1].Click();
         Assert.Equal("Winter", StaticData.CurrentScene);
         Assert.Equal(22, PlayerInfo.Get(PlayerInfo.Param.Fuel));
-    }
 
-    [Fact]
-    public void HighlightMarksTheFirstCardBelowLevelThree()
-    {
-        StartHangar(level: 2);
-        var window = Find<MissionChooseWindow>();
+        StaticData.PlayerParams.Level = 2;
         window.ShowDM();
-        Assert.Same(window.MissionCards.GetChild(0), window.QuadWaveSelect.transform.parent);
+        Assert.Same(cards[0].transform, window.QuadWaveSelect.transform.parent);
     }
 
     [Fact]

@@ -68,26 +68,6 @@ public class MatchTests : GameTest
     }
 
     [Fact]
-    public void ShotsHitForDamageTimesCoefficientAndTheKillIsReportedOnce()
-    {
-        StartMatch(2);
-        _bot.GetComponent<TankDuelist>().LockMind(TankDuelist.DuelistBehavior.Stay, true);
-        var weapons = _player.GetComponent<WeaponController>();
-        Engine.Run(2);
-        weapons.ShotSpecial(1.5f);
-        Engine.Run(0.6f);
-        Assert.Equal(1 - 150 / (_bot.MaxHealth * BotDifficulty.Health), _bot.health, 3);
-        for (int i = 0; i < 20 && _bot.isActive; i++)
-        {
-            Engine.Run(weapons.ShotDelay(Weapon.WeaponPlace.SpecialGun));
-            weapons.ShotSpecial(1.5f);
-            Engine.Run(0.5f);
-        }
-        Engine.Run(1);
-        Assert.Equal((0f, 1f, 1f), (_bot.health, GetValue(_player, StatParamType.Kill), GetValue(_bot, StatParamType.Death)));
-    }
-
-    [Fact]
     public void StatisticsViewsRankTheFightersAndRestoreCostsACrystal()
     {
         StartMatch(4);

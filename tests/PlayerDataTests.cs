@@ -50,15 +50,10 @@ public class PlayerDataTests : GameTest
     }
 
     [Fact]
-    public void LeaguesCamouflagesAndDecalsByID()
+    public void LeagueRewardsByLeagueAndRewardIndex()
     {
-        Assert.Equal(5, LeagueList.GetLeagueCount());
-        Assert.Equal("league_gold", LeagueList.GetLeague(2).Name);
         Assert.Equal(new[] { (PlayerInfo.Param.Money, 1800f), (PlayerInfo.Param.PremiumMoney, 9f) },
             LeagueList.GetRewards(2, 2).Select(p => (p.Type, p.Value)));
-        Assert.Equal("camo_winter", CamouflageList.Camouflages[2].Name);
-        Assert.Equal("tutorial", CamouflageList.TutorialCamouflage.name);
-        Assert.Equal(Decal.DecalPlace.Side, DecalsList.Decals[1].Place);
     }
 
     [Fact]

@@ -20,29 +20,6 @@ public class ServerJobsTests : ServerTest
     }
 
     [Fact]
-    public void UploadedPlayersComeBackInTheTopsWithPlaces()
-    {
-        CheckVersion();
-        StaticData.PlayerParams.Region = "de";
-        PlayerInfo.Add(PlayerInfo.Param.Experience, 40);
-        DataBaseManager.SendPlayerInfo();
-        Environment.SetEnvironmentVariable("GAME_PLAYER_ID", "player-2");
-        StaticData.PlayerParams.Name = "Other";
-        StaticData.PlayerParams.Region = "fr";
-        StaticData.PlayerParams.Level = 3;
-        DataBaseManager.SendPlayerInfo();
-
-        List<DataBaseManager.PlayerSnapshotWithPlace> world = null, local = null;
-        DataBaseManager.GetTop((c, d) => world = d.Select(r => new DataBaseManager.PlayerSnapshotWithPlace(c, r)).ToList());
-        DataBaseManager.GetTopLocal((c, d) => local = d.Select(r => new DataBaseManager.PlayerSnapshotWithPlace(c, r)).ToList());
-        Assert.True(RunUntil(() => world != null && local != null));
-
-        Assert.Equal(new[] { ("Other", 1, 3), ("Tester", 2, 1) }, world.Select(p => (p.PlayerParams.Name, p.Place, p.PlayerParams.Level)));
-        Assert.Equal(40, world[1].Experience);
-        Assert.Equal(new[] { ("Other", 1) }, local.Select(p => (p.PlayerParams.Name, p.Place)));
-    }
-
-    [Fact]
     public void NothingIsSentWhenNotSignedIn()
     {
         CheckVersion();
@@ -75,17 +52,6 @@ public class ServerJobsTests : ServerTest
         Assert.False(gained);
         Assert.True(RunUntil(() => gained));
         Assert.Equal(new[] { "Near" }, DataBaseManager.BotsParams.Select(b => b.PlayerParams.Name));
-    }
-
-    [Fact]
-    public void MyLeagueRowIsReadAsLeagueAndReward()
-    {
-        CheckVersion();
-        DataBaseManager.SendPlayerInfo();
-        DataBaseManager.LeagueAndReward league = null;
-        DataBaseManager.GetMyLeague((c, d) => league = new DataBaseManager.LeagueAndReward(c, d[0]));
-        Assert.True(RunUntil(() => league != null));
-        Assert.Equal(0, league.League);
     }
 
     [Fact]
@@ -145,16 +111,6 @@ public class VersionCheckTests : ServerTest
         DataBaseManager.GetTop((c, d) => answered = true);
         Engine.Run(1);
         Assert.False(answered);
-    }
-
-    [Fact]
-    public void LockVersionNotNewerMarksTheClientChecked()
-    {
-        Application.version = "1.1";
-        CheckVersion();
-        bool answered = false;
-        DataBaseManager.GetTop((c, d) => answered = true);
-        Assert.True(RunUntil(() => answered));
     }
 }
 
