@@ -1,9 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>
-/// One fighter's row in the match statistics.
-/// </summary>
 public class DeathmatchStatisticsElement : MonoBehaviour
 {
     public Text Place;

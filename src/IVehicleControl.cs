@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// A vehicle driven by gas, steer and brake inputs.
-/// </summary>
 public interface IVehicleControl
 {
     Vector3 RaycastFrontPositionWorld { get; }

@@ -14,7 +14,7 @@ public static class PlayerInfo
         Fuel
     }
 
-    private static readonly Dictionary<Param, float> StartValues = new Dictionary<Param, float>
+    private static readonly Dictionary<Param, float> _startValues = new Dictionary<Param, float>
     {
         { Param.Money, 500 },
         { Param.PremiumMoney, 5 },
@@ -40,7 +40,7 @@ public static class PlayerInfo
 
     public static float Get(Param param)
     {
-        return SavePrefs.Get("PlayerInfo_" + param, StartValues[param]);
+        return SavePrefs.Get("PlayerInfo_" + param, _startValues[param]);
     }
 
     /// <summary>

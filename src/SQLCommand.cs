@@ -11,7 +11,7 @@ using UnityEngine.Networking;
 /// </summary>
 public abstract class SQLCommand
 {
-    private static EmptyBehaviour host;
+    private static EmptyBehaviour _host;
 
     protected string[] columns;
     protected List<string[]> data;
@@ -31,12 +31,12 @@ public abstract class SQLCommand
 
     public void Execute()
     {
-        if (host == null)
+        if (_host == null)
         {
-            host = new GameObject("SQLCommand").AddComponent<EmptyBehaviour>();
-            UnityEngine.Object.DontDestroyOnLoad(host.gameObject);
+            _host = new GameObject("SQLCommand").AddComponent<EmptyBehaviour>();
+            UnityEngine.Object.DontDestroyOnLoad(_host.gameObject);
         }
-        host.StartCoroutine(Send());
+        _host.StartCoroutine(Send());
     }
 
     private IEnumerator Send()

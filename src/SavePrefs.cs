@@ -16,8 +16,8 @@ namespace Dordevel
     {
         private const string KeysKey = "SavePrefs_Keys";
         private const string VersionKey = "SavePrefs_Version";
-        private static readonly JsonSerializerOptions JsonOptions = new JsonSerializerOptions { IncludeFields = true };
-        private static readonly byte[] RijndaelKey = SHA256.HashData(Encoding.UTF8.GetBytes("SavePrefs.Rijndael"));
+        private static readonly JsonSerializerOptions _jsonOptions = new JsonSerializerOptions { IncludeFields = true };
+        private static readonly byte[] _rijndaelKey = SHA256.HashData(Encoding.UTF8.GetBytes("SavePrefs.Rijndael"));
 
         private static List<string> Keys
         {
@@ -62,7 +62,7 @@ namespace Dordevel
                 return defaultValue;
             try
             {
-                return JsonSerializer.Deserialize<T>(GetString(key), JsonOptions);
+                return JsonSerializer.Deserialize<T>(GetString(key), _jsonOptions);
             }
             catch (Exception e)
             {
@@ -73,7 +73,7 @@ namespace Dordevel
 
         public static void Set<T>(string key, T value)
         {
-            SetString(key, JsonSerializer.Serialize(value, JsonOptions));
+            SetString(key, JsonSerializer.Serialize(value, _jsonOptions));
         }
 
         private static long LocalVersion
@@ -116,12 +116,12 @@ namespace Dordevel
 
         public static byte[] SerializeToBytes<T>(T value)
         {
-            return JsonSerializer.SerializeToUtf8Bytes(value, JsonOptions);
+            return JsonSerializer.SerializeToUtf8Bytes(value, _jsonOptions);
         }
 
         public static T DeserializeFromBytes<T>(byte[] data)
         {
-            return JsonSerializer.Deserialize<T>(data, JsonOptions);
+            return JsonSerializer.Deserialize<T>(data, _jsonOptions);
         }
 
         public static string ConvertToHex(byte[] data)
@@ -146,7 +146,7 @@ namespace Dordevel
         {
             using (var aes = Aes.Create())
             {
-                aes.Key = RijndaelKey;
+                aes.Key = _rijndaelKey;
                 aes.GenerateIV();
                 return aes.IV.Concat(aes.EncryptCbc(data, aes.IV)).ToArray();
             }
@@ -156,7 +156,7 @@ namespace Dordevel
         {
             using (var aes = Aes.Create())
             {
-                aes.Key = RijndaelKey;
+                aes.Key = _rijndaelKey;
                 return aes.DecryptCbc(data.AsSpan(16), data.AsSpan(0, 16));
             }
         }

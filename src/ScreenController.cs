@@ -11,8 +11,8 @@ namespace Dordevel.UI
     {
         public static Event<IScreen> CurrentScreenChanged = new Event<IScreen>();
 
-        private static readonly Stack<IScreen> History = new Stack<IScreen>();
-        private static readonly HashSet<IScreen> Initialized = new HashSet<IScreen>();
+        private static readonly Stack<IScreen> _history = new Stack<IScreen>();
+        private static readonly HashSet<IScreen> _initialized = new HashSet<IScreen>();
         private static IScreen _current;
 
         public static T Find<T>() where T : Component
@@ -26,7 +26,7 @@ namespace Dordevel.UI
         public static void Show<T>() where T : Component, IScreen
         {
             T screen = Find<T>();
-            if (Initialized.Add(screen))
+            if (_initialized.Add(screen))
                 screen.Init();
             if (screen is AbstractPanel)
             {
@@ -36,7 +36,7 @@ namespace Dordevel.UI
             IScreen current = GetCurrentScreen();
             if (current != null && !ReferenceEquals(current, screen))
             {
-                History.Push(current);
+                _history.Push(current);
                 ((Component)current).gameObject.SetActive(false);
             }
             Open(screen);
@@ -44,9 +44,9 @@ namespace Dordevel.UI
 
         public static void GoBack()
         {
-            while (History.Count > 0)
+            while (_history.Count > 0)
             {
-                IScreen previous = History.Pop();
+                IScreen previous = _history.Pop();
                 if ((Component)previous == null)
                     continue;
                 ((Component)GetCurrentScreen()).gameObject.SetActive(false);

@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// The battle camera's aim.
-/// </summary>
 public static class TankCameraControll
 {
     /// <summary>

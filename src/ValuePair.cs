@@ -1,8 +1,5 @@
 using System;
 
-/// <summary>
-/// A key and its value, saved together.
-/// </summary>
 [Serializable]
 public class ValuePair<TKey, TValue>
 {
