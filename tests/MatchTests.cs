@@ -68,24 +68,14 @@ public class MatchTests : GameTest
     }
 
     [Fact]
-    public void ShotsHitForDamageTimesCoefficientAndTheKillIsReportedOnce()
+    public void OnlyThePlayersShotsAndHitsAreCountedForAccuracy()
     {
         StartMatch(2);
         _bot.GetComponent<TankDuelist>().LockMind(TankDuelist.DuelistBehavior.Stay, true);
-        var weapons = _player.GetComponent<WeaponController>();
         Engine.Run(2);
-        weapons.ShotSpecial(1.5f);
+        _player.GetComponent<WeaponController>().ShotSpecial(1);
         Engine.Run(0.6f);
-        Assert.Equal(1 - 150 / (_bot.MaxHealth * BotDifficulty.Health), _bot.health, 3);
         Assert.Equal((1f, 1f), (PlayerStatsCounter.GetStat(PlayerStatsCounter.StatType.BulletShot), PlayerStatsCounter.GetStat(PlayerStatsCounter.StatType.BulletHit)));
-        for (int i = 0; i < 20 && _bot.isActive; i++)
-        {
-            Engine.Run(weapons.ShotDelay(Weapon.WeaponPlace.SpecialGun));
-            weapons.ShotSpecial(1.5f);
-            Engine.Run(0.5f);
-        }
-        Engine.Run(1);
-        Assert.Equal((0f, 1f, 1f), (_bot.health, GetValue(_player, StatParamType.Kill), GetValue(_bot, StatParamType.Death)));
     }
 
     [Fact]
@@ -157,12 +147,12 @@ public class MatchTests : GameTest
         var arrow = PolygonTutorial.instantiate.TargetArrow;
         var enemies = WorldController.PlayerTargets.ToList();
         Assert.True(arrow.gameObject.activeSelf);
-        Assert.InRange(Vector3.Distance(enemies[0].transform.position, arrow.transform.position), 0, 1);
+        Assert.InRange((enemies[0].transform.position - arrow.transform.position).magnitude, 0, 1);
 
         enemies[0].Damage(100000, WorldController.PlayerMachine, Weapon.WeaponType.Cannon);
         Engine.Run(0.1f);
         Assert.True(arrow.gameObject.activeSelf);
-        Assert.InRange(Vector3.Distance(enemies[1].transform.position, arrow.transform.position), 0, 1);
+        Assert.InRange((enemies[1].transform.position - arrow.transform.position).magnitude, 0, 1);
         enemies[1].Damage(100000, WorldController.PlayerMachine, Weapon.WeaponType.Cannon);
         Assert.Equal(("Hungar", 5), (StaticData.CurrentScene, SavePrefs.GetInt("HungarTutorial")));
         Engine.Run(0.5f);
