@@ -65,10 +65,12 @@ public class BulletController : MonoBehaviour
             {
                 bullet.Transform.gameObject.SetActive(false);
                 MapActiveObject target = hit.collider.GetComponentInParent<MapActiveObject>();
-                if (target != null && bullet.Sender == WorldController.PlayerMachine && target.faction == DestroybleObject.Faction.Enemy)
-                    PlayerStatsCounter.AddStat(PlayerStatsCounter.StatType.BulletHit);
                 if (target != null)
+                {
+                    if (bullet.Sender == WorldController.PlayerMachine && target.faction == DestroybleObject.Faction.Enemy)
+                        PlayerStatsCounter.AddStat(PlayerStatsCounter.StatType.BulletHit);
                     target.Damage(bullet.Damage, bullet.Sender, bullet.Weapon.Type);
+                }
                 if (bullet.Weapon.Type == Weapon.WeaponType.Cannon)
                     ExplosionController.Explosion(hit.point);
                 continue;
