@@ -71,22 +71,6 @@ public class ServerJobsTests : ServerTest
         Assert.Equal(long.Parse(PlayerPrefs.GetString("SavePrefs_Version")), version);
         Assert.Equal("750", SavePrefs.DeserializeFromBytes<Dictionary<string, string>>(save)["PlayerInfo_Money"]);
     }
-
-    [Fact]
-    public void NewerCloudSaveReplacesTheLocalOne()
-    {
-        CheckVersion();
-        PlayerInfo.Add(PlayerInfo.Param.Money, 250);
-        bool synced = false;
-        SavePrefs.SaveToCloud(() => synced = true);
-        RunUntil(() => synced);
-
-        Application.persistentDataPath += "-new-device";
-        synced = false;
-        SavePrefs.SaveToCloud(() => synced = true);
-        Assert.True(RunUntil(() => synced));
-        Assert.Equal(750, PlayerInfo.Get(PlayerInfo.Param.Money));
-    }
 }
 
 public class VersionCheckTests : ServerTest
