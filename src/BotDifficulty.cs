@@ -339,7 +339,7 @@ public class BotDifficulty : ScriptableObject
         float timeToLoad = 2f;
         bool failed = false;
 
-        string url = "https://docs.google.com/spreadsheets/d/e/YOUR_SHEET_ID/pub?output=tsv";
+        string url = Environment.GetEnvironmentVariable("BOT_SHEET") ?? "https://docs.google.com/spreadsheets/d/e/YOUR_SHEET_ID/pub?output=tsv";
         WWW www = new WWW(url);
         while(!www.isDone)
         {

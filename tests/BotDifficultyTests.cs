@@ -1,4 +1,5 @@
-using System.Collections.Generic;
+using System;
+using System.IO;
 using System.Linq;
 using Dordevel;
 using UnityEngine;
@@ -57,7 +58,7 @@ public class BotDifficultyTests : GameTest
     }
 
     [Fact]
-    public void StrengthTableIsClampedAndTheCachedOneSurvivesNoNetwork()
+    public void StrengthTableIsClampedLoadsFromTheSheetAndIsKeptForOfflineStarts()
     {
         BotDifficulty.Init();
         var last = BotDifficulty.GetBotStrenght(99, 99);
@@ -67,12 +68,20 @@ public class BotDifficultyTests : GameTest
         Engine.Run(0.5f);
         Assert.Equal(0.3f, BotDifficulty.GetBotStrenght(0, 1).Min);
 
-        var cached = new List<BotStrenghtMatch> { new BotStrenghtMatch { BotStrenghts = new List<BotStrenght> { new BotStrenght { Min = 7, Max = 8 } } } };
-        PlayerPrefs.SetString(SavePrefs.SHA1("BotDiffculityBotStrenght"),
-            SavePrefs.ConvertToHex(SavePrefs.EncryptByRijndael(SavePrefs.SerializeToBytes(cached))));
+        string sheet = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".tsv");
+        File.WriteAllText(sheet, "\tbots\nmatch\t1\n2\t7,5\t8\t0.5\t0\tfearful\n");
+        Environment.SetEnvironmentVariable("BOT_SHEET", new Uri(sheet).AbsoluteUri);
         SetStatic(typeof(BotDifficulty), "current", null);
         BotDifficulty.Init();
         Engine.Run(0.5f);
-        Assert.Equal(7, BotDifficulty.GetBotStrenght(5, 5).Min);
+        var loaded = BotDifficulty.GetBotStrenght(0, 1);
+        Assert.Equal((7.5f, 8f, BotStrenght.BotBehaviorType.Fearful), (loaded.Min, loaded.Max, loaded.BehaviorType));
+
+        Environment.SetEnvironmentVariable("BOT_SHEET", null);
+        Engine.Reset();
+        SetStatic(typeof(BotDifficulty), "current", null);
+        BotDifficulty.Init();
+        Engine.Run(0.5f);
+        Assert.Equal(7.5f, BotDifficulty.GetBotStrenght(0, 1).Min);
     }
 }

@@ -16,6 +16,7 @@ public abstract class GameTest
         Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
         Environment.SetEnvironmentVariable("GAME_SERVER", "http://127.0.0.1:9/?");
         Environment.SetEnvironmentVariable("GAME_PLAYER_ID", "");
+        Environment.SetEnvironmentVariable("BOT_SHEET", null);
         SetStatic(typeof(DataBaseManager), "currentCommand", null);
         ((List<SQLCommand>)typeof(DataBaseManager).GetField("commandsQueue", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
         SetStatic(typeof(PlayerStatsCounter), "_initialized", false);

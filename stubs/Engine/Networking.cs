@@ -1,7 +1,8 @@
-// Unity engine stand-in: web requests doing real HTTP. A request sent in one frame has its answer before the next
-// frame's coroutines run (the frame waits for it), so runs stay repeatable.
+// Unity engine stand-in: web requests doing real HTTP, and reading file:// addresses from disk. A request sent in one
+// frame has its answer before the next frame's coroutines run (the frame waits for it), so runs stay repeatable.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
@@ -48,6 +49,8 @@ namespace UnityEngine.Networking
             {
                 try
                 {
+                    if (_url.StartsWith("file://"))
+                        return (200L, File.ReadAllText(new Uri(_url).LocalPath), (string)null);
                     using var response = _postData == null ? await Client.GetAsync(_url)
                         : await Client.PostAsync(_url, new StringContent(_postData, Encoding.UTF8, "application/x-www-form-urlencoded"));
                     return ((long)response.StatusCode, await response.Content.ReadAsStringAsync(), (string)null);
