@@ -20,12 +20,6 @@ public class BattleTests : GameTest
         var border = new GameObject("border");
         border.SetActive(false);
         var random = border.AddComponent<RandomNavigation>();
-        Transform Corner(float x, float z)
-        {
-            var t = new GameObject("corner").transform;
-            t.position = new Vector3(x, 0, z);
-            return t;
-        }
         (random.LeftTop, random.RightTop, random.LeftBot, random.RightBot, random.Center) =
             (Corner(-400, 400), Corner(400, 400), Corner(-400, -400), Corner(400, -400), Corner(0, 0));
         border.SetActive(true);

@@ -161,12 +161,6 @@ public class FirstJobsTests : GameTest
         var nav = new GameObject("nav");
         nav.SetActive(false);
         var navigation = nav.AddComponent<RandomNavigation>();
-        Transform Corner(float x, float z)
-        {
-            var t = new GameObject("corner").transform;
-            t.position = new Vector3(x, 0, z);
-            return t;
-        }
         navigation.LeftTop = Corner(-10, 10);
         navigation.RightTop = Corner(10, 10);
         navigation.LeftBot = Corner(-10, -10);

@@ -27,6 +27,14 @@ public abstract class GameTest
     protected static void SetStatic(Type type, string field, object value) =>
         type.GetField(field, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, value);
 
+    /// <summary>A map corner for RandomNavigation's border.</summary>
+    protected static Transform Corner(float x, float z)
+    {
+        var t = new GameObject("corner").transform;
+        t.position = new Vector3(x, 0, z);
+        return t;
+    }
+
     /// <summary>What the game printed (analytics, ads) while the action ran.</summary>
     protected static string Printed(Action action)
     {
