@@ -36,14 +36,14 @@ public class CamouflageList : ScriptableObject
     private static Texture tutorialTexture;
 
     /// <summary>
-    /// A duplicate ID throws from Dictionary.Add and stops the build, leaving the map incomplete.
+    /// A duplicate ID keeps the last asset with that ID.
     /// </summary>
     private static void Init()
     {
         camouflages = new Dictionary<int, Camouflage>();
         CamouflageList list = Resources.Load<CamouflageList>("CamouflageList");
         for (int i = 0; i < list.items.Length; i++)
-            camouflages.Add(list.items[i].ID, list.items[i]);
+            camouflages[list.items[i].ID] = list.items[i];
         tutorialTexture = list.tutorialCamouflage;
     }
 }

@@ -75,14 +75,13 @@ public static class CountryFlagsList
             for (int i = 0; i < strings.Length; i++)
             {
                 var s = strings[i].Split('\t');
-                // Rows need a name and English text; the Russian column s[2] is read too, so a
-                // two-column row throws.
+                // Rows need a name and English text; the Russian column s[2] may be missing.
                 if (s.Length <= 1) continue;
                 var name = s[0].ToLower();
                 if (_flags.ContainsKey(name))
                 {
                     _flags[name].EnName = s[1];
-                    _flags[name].RuName = s[2];
+                    _flags[name].RuName = s.Length > 2 ? s[2] : null;
                 }
             }
         }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
@@ -79,7 +80,7 @@ public static class DataBaseManager
                         Kills = Convert.ToInt32(data[i]);
                         break;
                     case "accu":
-                        Accuracy = Convert.ToSingle(data[i]);
+                        Accuracy = Convert.ToSingle(data[i], CultureInfo.InvariantCulture);
                         break;
                     case "moneygain":
                         MoneyGain = Convert.ToInt32(data[i]);
@@ -294,8 +295,9 @@ public static class DataBaseManager
 
             ExecuteSQLCommand(new SQLCommandGetValues(command.ToString(), (columns, data) =>
             {
-                string jsonString = data[0][0];
-                byte[] saveData = Convert.FromBase64String(jsonString);
+                // No rows (no save kept) or a failed request hands on null.
+                string jsonString = data != null && data.Count > 0 ? data[0][0] : null;
+                byte[] saveData = jsonString == null ? null : Convert.FromBase64String(jsonString);
                 onGet?.Invoke(saveData);
             }, false));
             Debug.Log("get save from sql done");
@@ -433,7 +435,7 @@ public static class DataBaseManager
             command.Append("',");
             command.Append((StaticData.PlayerParams.TankID > 3) ? 0 : StaticData.PlayerParams.TankID);
             command.Append(",'");
-            command.Append(MassToString(StaticData.Technologies[StaticData.PlayerParams.TankID]));
+            command.Append(MassToString(StaticData.Technologies[(StaticData.PlayerParams.TankID > 3) ? 0 : StaticData.PlayerParams.TankID]));
             command.Append("',");
             command.Append((int)PlayerStatsCounter.GetStat(PlayerStatsCounter.StatType.DeathMatchStart));
             command.Append(',');
@@ -448,7 +450,7 @@ public static class DataBaseManager
             {
                 accuracy = PlayerStatsCounter.GetStat(PlayerStatsCounter.StatType.BulletHit) / PlayerStatsCounter.GetStat(PlayerStatsCounter.StatType.BulletShot);
             }
-            command.Append(accuracy.ToString("##0.0##"));
+            command.Append(accuracy.ToString("##0.0##", CultureInfo.InvariantCulture));
             command.Append(',');
             command.Append((int)PlayerStatsCounter.GetStat(PlayerStatsCounter.StatType.MoneyGain));
             command.Append(");");

@@ -31,6 +31,7 @@ public class LeaderboardWindow : AbstractScreen
 	/// These caches are static, so every instance shares the fetched tops and the refresh flag.
 	/// </summary>
 	private static bool needRefresh = false;
+	private static bool worldTopLoaded = false;
 	private static List<DataBaseManager.PlayerSnapshotWithPlace> worldTop = new List<DataBaseManager.PlayerSnapshotWithPlace>();
 	private static List<DataBaseManager.PlayerSnapshotWithPlace> localTop = new List<DataBaseManager.PlayerSnapshotWithPlace>();
 	private static string localTopRegion = string.Empty;
@@ -64,6 +65,7 @@ public class LeaderboardWindow : AbstractScreen
 	public static void Reset()
 	{
 		worldTop.Clear();
+		worldTopLoaded = false;
 		localTop.Clear();
 		localTopRegion = string.Empty;
 		weekLeague.Clear();
@@ -179,8 +181,8 @@ public class LeaderboardWindow : AbstractScreen
 
 			ConnectingDots.SetActive(false);
 		}
-		else if (leaderboardLocal && (localTop.Count == 0 || (localTopRegion != StaticData.PlayerParams.Region)) ||
-				 !leaderboardLocal && worldTop.Count == 0)
+		else if (leaderboardLocal && localTopRegion != StaticData.PlayerParams.Region ||
+				 !leaderboardLocal && !worldTopLoaded)
 		{
 			Message.text = Localizator.s("connecting").ToUpper();
 			Message.gameObject.SetActive(true);
@@ -190,18 +192,19 @@ public class LeaderboardWindow : AbstractScreen
 
 			if (leaderboardLocal)
 			{
+				string region = StaticData.PlayerParams.Region;
 				DataBaseManager.GetTopLocal((string[] columns, List<string[]> rows) =>
 				{
-					// On a null result the cache and flag stay untouched, so the connecting
-					// message remains.
-					if (columns == null || rows == null)
+					// On a failed request the cache and flag stay untouched, so the connecting
+					// message remains. An answer with no rows comes with no row list: an empty top.
+					if (columns == null)
 					{
 						return;
 					}
 
 					localTop.Clear();
 
-					if (rows.Count > 0)
+					if (rows != null && rows.Count > 0)
 					{
 						for (int i = 0; i < rows.Count; ++i)
 						{
@@ -210,9 +213,13 @@ public class LeaderboardWindow : AbstractScreen
 
 						localTop = localTop.OrderBy(x => x.Place).ToList();
 
-						// The region is taken from the first sorted row. With no rows, localTop
-						// stays empty and the region is not updated.
+						// The region is taken from the first sorted row.
 						localTopRegion = localTop[0].PlayerParams.Region;
+					}
+					else
+					{
+						// With no rows, the region asked for marks the empty top as fetched.
+						localTopRegion = region;
 					}
 
 					needRefresh = true;
@@ -222,20 +229,21 @@ public class LeaderboardWindow : AbstractScreen
 			{
 				DataBaseManager.GetTop((string[] columns, List<string[]> rows) =>
 				{
-					if (columns == null || rows == null)
+					if (columns == null)
 					{
 						return;
 					}
 
 					worldTop.Clear();
 
-					for (int i = 0; i < rows.Count; ++i)
+					for (int i = 0; rows != null && i < rows.Count; ++i)
 					{
 						worldTop.Add(new DataBaseManager.PlayerSnapshotWithPlace(columns, rows[i]));
 					}
 
 					worldTop = worldTop.OrderBy(x => x.Place).ToList();
 
+					worldTopLoaded = true;
 					needRefresh = true;
 				});
 			}
@@ -361,9 +369,9 @@ public class LeaderboardWindow : AbstractScreen
 		Time = Time.AddSeconds(60 - Time.Second);
 		Time = Time.AddMinutes(60 - Time.Minute);
 
-		// On Monday before 03:00, the reset is the same day. From Monday 03:00 on, it is seven
-		// days ahead.
-		if (Time.DayOfWeek == DayOfWeek.Monday && Time.Hour < 3)
+		// On Monday before 03:00, rounded up to 03:00 at most, the reset is the same day. From
+		// Monday 03:00 on, it is seven days ahead.
+		if (Time.DayOfWeek == DayOfWeek.Monday && Time.Hour <= 3)
 		{
 			Time = Time.AddHours(3 - Time.Hour);
 		}

@@ -18,8 +18,9 @@ public class MoneyMoveToAnimation : MonoBehaviour
 
     private void Awake()
     {
-        // Any instance that wakes becomes the static one used by the static helpers.
+        // Any instance that wakes becomes the static one used by the static helpers, with its own iterator.
         _instantiate = this;
+        _imageIterator = new ListIterator<Image>(Images);
     }
 
     /// <summary>
@@ -76,8 +77,8 @@ public class MoneyMoveToAnimation : MonoBehaviour
 
     private static void GenerateWindow()
     {
-        // The iterator and hidden images are set up only when the prefab is created here; a scene
-        // instance found here keeps its own state.
+        // The hidden images are set up only when the prefab is created here; a scene instance found
+        // here keeps its own state.
         _instantiate = FindObjectOfType<MoneyMoveToAnimation>();
         if (_instantiate == null)
         {
@@ -123,13 +124,13 @@ public class MoneyMoveToAnimation : MonoBehaviour
             generatedItems.Add(item);
         }
 
-        StartCoroutine(ExplosionCoroutine(generatedItems));
+        StartCoroutine(ExplosionCoroutine(generatedItems, onComplete));
     }
 
     /// <summary>
-    /// Steps all icons each frame with unscaled time until none is still moving.
+    /// Steps all icons each frame with unscaled time until none is still moving, then calls onComplete.
     /// </summary>
-    private IEnumerator ExplosionCoroutine(List<ExplosionImage> items)
+    private IEnumerator ExplosionCoroutine(List<ExplosionImage> items, System.Action onComplete)
     {
         WaitForEndOfFrame delay = new WaitForEndOfFrame();
         bool active = true;
@@ -147,6 +148,7 @@ public class MoneyMoveToAnimation : MonoBehaviour
             }
             
         }
+        onComplete?.Invoke();
     }
 
     private void OnDestroy()

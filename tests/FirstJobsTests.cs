@@ -26,6 +26,21 @@ public class FirstJobsTests : GameTest
         Assert.Equal(new[] { "de", "fr", "ru", "us" }, CountryFlagsList.GetAllFlags().Select(f => f.Name).OrderBy(n => n));
         Assert.Equal("de", CountryFlagsList.GetCountryByLang(SystemLanguage.German));
         Assert.Equal("us", CountryFlagsList.GetCountryByLang(SystemLanguage.Japanese));
+
+        string loc = System.IO.Path.Combine(AppContext.BaseDirectory, "Assets/Resources/CountryFlags/countries_loc.txt");
+        string text = System.IO.File.ReadAllText(loc);
+        try
+        {
+            System.IO.File.WriteAllText(loc, "RU\tRussia\nUS\tUnited States\tСША");
+            SetStatic(typeof(CountryFlagsList), "_initialized", false);
+            Engine.Reset();
+            Assert.Equal(("Russia", null, "США"), (CountryFlagsList.GetFlagInfo("ru").EnName, CountryFlagsList.GetFlagInfo("ru").RuName, CountryFlagsList.GetFlagInfo("us").RuName));
+        }
+        finally
+        {
+            System.IO.File.WriteAllText(loc, text);
+            SetStatic(typeof(CountryFlagsList), "_initialized", false);
+        }
     }
 
     [Fact]

@@ -36,6 +36,11 @@ public class HangarServerTests : ServerTest
         window.ShowLeaderboardLocal();
         Assert.True(RunUntil(() => window.PlayersRows.Count(r => r.gameObject.activeSelf) == 1));
         Assert.Equal("Tester", rows[0].Name.text);
+        StaticData.PlayerParams.Region = "de";
+        window.ShowLeaderboardLocal();
+        Assert.True(RunUntil(() => !window.ConnectingDots.activeSelf));
+        Assert.DoesNotContain("get local top", Printed(() => Engine.Run(1)));
+        Assert.Equal(0, window.PlayersRows.Count(r => r.gameObject.activeSelf));
         window.Show(LeaderboardWindow.LeaderboardShowType.WeekLeague);
         Assert.Equal("COMING SOON", window.Message.text);
         Assert.False(rows[0].gameObject.activeSelf);

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Dordevel;
 using Dordevel.UI;
@@ -274,9 +275,20 @@ public class HangarTests : GameTest
         Assert.True(arrived && !icons[0].gameObject.activeSelf);
 
         UnityEngine.Random.InitState(1);
-        MoneyMoveToAnimation.ExplosionToStatic(PlayerInfo.Param.PremiumMoney, 3, Vector3.zero, new Vector3(300, 0, 0));
+        bool exploded = false;
+        MoneyMoveToAnimation.ExplosionToStatic(PlayerInfo.Param.PremiumMoney, 3, Vector3.zero, new Vector3(300, 0, 0), () => exploded = true);
         Assert.Equal(3, icons.Count(i => i.gameObject.activeSelf));
         Engine.Run(10);
-        Assert.Equal(0, icons.Count(i => i.gameObject.activeSelf));
+        Assert.True(exploded && icons.All(i => !i.gameObject.activeSelf));
+
+        UnityEngine.Object.Destroy(Find<MoneyMoveToAnimation>().transform.root.gameObject);
+        Engine.Step();
+        var placed = new GameObject("placed");
+        placed.SetActive(false);
+        var icon = new GameObject("icon").AddComponent<Image>();
+        placed.AddComponent<MoneyMoveToAnimation>().Images = new List<Image> { icon };
+        placed.SetActive(true);
+        MoneyMoveToAnimation.MoveToStatic(PlayerInfo.Param.Money, Vector3.zero, Vector3.one);
+        Assert.True(icon.gameObject.activeSelf);
     }
 }

@@ -38,6 +38,10 @@ public class ServerJobsTests : ServerTest
     public void BotsAreOtherPlayersNearTheLevel()
     {
         CheckVersion();
+        var culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        PlayerStatsCounter.AddStat(PlayerStatsCounter.StatType.BulletShot, 2);
+        PlayerStatsCounter.AddStat(PlayerStatsCounter.StatType.BulletHit);
         foreach (var (id, name, level) in new[] { ("p2", "Near", 4), ("p3", "Far", 20), ("player-1", "Tester", 4) })
         {
             Environment.SetEnvironmentVariable("GAME_PLAYER_ID", id);
@@ -51,13 +55,17 @@ public class ServerJobsTests : ServerTest
         Engine.Run(1.9f);
         Assert.False(gained);
         Assert.True(RunUntil(() => gained));
-        Assert.Equal(new[] { "Near" }, DataBaseManager.BotsParams.Select(b => b.PlayerParams.Name));
+        System.Globalization.CultureInfo.CurrentCulture = culture;
+        Assert.Equal(new[] { ("Near", 0.5) }, DataBaseManager.BotsParams.Select(b => (b.PlayerParams.Name, b.Accuracy)));
     }
 
     [Fact]
     public void CloudSaveGoesUpAndComesBack()
     {
         CheckVersion();
+        byte[] none = new byte[0];
+        DataBaseManager.GetSave(d => none = d);
+        Assert.True(RunUntil(() => none == null));
         PlayerInfo.Add(PlayerInfo.Param.Money, 250);
         bool synced = false;
         SavePrefs.SaveToCloud(() => synced = true);
