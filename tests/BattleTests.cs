@@ -125,6 +125,22 @@ public class BattleTests : GameTest
     }
 
     [Fact]
+    public void TankWithoutOneOfItsGunsStillStartsAndDrives()
+    {
+        var tanks = new List<TankController>();
+        foreach (var (prefab, id) in new[] { ("TankTracked", 0), ("TankWalker", 2) })
+            foreach (var place in new[] { Weapon.WeaponPlace.SpecialGun, Weapon.WeaponPlace.Machinegun })
+            {
+                var tank = Tank(prefab, new Vector3(tanks.Count * 50, 0, 0), Faction.Friend);
+                tank.GetComponent<WeaponController>().CurrentWeapons.Remove(place);
+                tank.Init(new PlayerParams { TankID = id }, new int[4], () => new Vector2(0, 1), false, 1, 1);
+                tanks.Add(tank);
+            }
+        Engine.Run(1);
+        Assert.All(tanks, t => Assert.True(t.transform.position.z > 1));
+    }
+
+    [Fact]
     public void AutoAimPicksTheNearerTargetInTheConeAndReplacesALostOne()
     {
         var aim = new GameObject("aim").transform;
