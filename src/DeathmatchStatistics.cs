@@ -137,6 +137,7 @@ public class DeathmatchStatistics : MonoBehaviour
         // switch are only updated when the tween completes.
         DOVirtual.Float(1f, 0f, 2f, val => Time.timeScale = val).SetUpdate(true).OnComplete(() =>
         {
+            _showType = ShowTypeEnum.Result;
             if (_active && instance.ShowHideMoves.Length > 0)
             {
                 // Only the first element's hide callback triggers the switch. The other elements
