@@ -355,6 +355,7 @@ public class BotDifficulty : ScriptableObject
         if(failed || !string.IsNullOrEmpty(www.error))
         {
             www.Dispose();
+            Destroy(current.loadObject.gameObject);
             yield break;
         }
 
@@ -420,6 +421,7 @@ public class BotDifficulty : ScriptableObject
             }
 
         }
+        www.Dispose();
         Destroy(current.loadObject.gameObject);
 
         // The parsed table is stored encrypted so Init can restore it offline.
