@@ -324,11 +324,10 @@ public class GameController : MonoBehaviour {
 
 	public static void ObjectInWaypoint(DestroybleObject destroyedObject, Collider waypoint, bool enter) 
 	{
-		// The trigger is looked up by the first entry whose Target matches. A second trigger for
-		// the same object is never checked.
+		// The trigger is looked up by the first entry whose Target and zone match.
 		if (!isGame || instance == null || instance.WorldMissionController == null) return;
 
-		var trigger = instance.WorldMissionController.MissionTriggers.FirstOrDefault(x => x.Target == destroyedObject);
+		var trigger = instance.WorldMissionController.MissionTriggers.FirstOrDefault(x => x.Target == destroyedObject && x.Trigger == waypoint);
 		if (trigger != null && trigger.Target == destroyedObject && trigger.Trigger == waypoint)
 		{
 			instance.CheckTrigger(trigger, destroyedObject, waypoint, enter);
