@@ -57,7 +57,7 @@ public class RandomNavigation : MonoBehaviour
     //on destroy
     private void OnDestroy()
     {
-        _instantiate = null;
+        if (_instantiate == this) _instantiate = null;
     }//
 
     //border
