@@ -82,7 +82,7 @@ public class RandomNavigation : MonoBehaviour
         {
             float distance = Random.Range(-deltaDistance, deltaDistance);
             Vector3 dir = point-basePoint;
-            dir += dir.normalized*distance;
+            Vector3 along = dir.normalized*distance;
 
             float side = Random.Range(-deltaSide, deltaSide);
             // Turns the direction a quarter turn in the horizontal plane, so the offset falls to
@@ -93,7 +93,7 @@ public class RandomNavigation : MonoBehaviour
 
             // deltaDistance also sets the search radius; area mask 1 limits hits to the first
             // navigation area.
-            if (NavMesh.SamplePosition(point + dir, out hit, deltaDistance, 1))
+            if (NavMesh.SamplePosition(point + along + dir, out hit, deltaDistance, 1))
                 return hit.position;
         }
 

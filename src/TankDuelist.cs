@@ -415,10 +415,11 @@ public class TankDuelist : MonoBehaviour, IVehicleControl
         }
 
         //看目标
-        var rotDiff = Vector3.Dot(_tankController.TargettingTransform.forward,
+        // A gun the tank lacks never points at the target.
+        var rotDiff = !_weaponController.CurrentWeapons.ContainsKey(Weapon.WeaponPlace.SpecialGun) ? 0 : Vector3.Dot(_tankController.TargettingTransform.forward,
             _weaponController.CurrentWeapons[Weapon.WeaponPlace.SpecialGun].WeaponObject.FirePoint.forward);
 
-        var rotDiffM = Vector3.Dot(_tankController.TargettingTransform.forward,
+        var rotDiffM = !_weaponController.CurrentWeapons.ContainsKey(Weapon.WeaponPlace.Machinegun) ? 0 : Vector3.Dot(_tankController.TargettingTransform.forward,
             _weaponController.CurrentWeapons[Weapon.WeaponPlace.Machinegun].WeaponObject.FirePoint.forward);
         
         // The main gun fires only when the barrel points within about 11 degrees of the aim

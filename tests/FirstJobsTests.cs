@@ -188,7 +188,7 @@ public class FirstJobsTests : GameTest
             Assert.False(RandomNavigation.CheckBorder(outside));
 
         var point = RandomNavigation.GetPoint(Vector3.zero, new Vector3(10, 0, 0), 2, 3);
-        Assert.Equal(10, point.x, 3);
+        Assert.InRange(point.x, 8, 12);
         Assert.InRange(point.z, -3, 3);
     }
 }
