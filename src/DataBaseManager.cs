@@ -421,6 +421,8 @@ public static class DataBaseManager
         }
         try
         {
+            // Tanks past the fourth are reported, with their technologies, as tank 0.
+            int tankID = (StaticData.PlayerParams.TankID > 3) ? 0 : StaticData.PlayerParams.TankID;
             StringBuilder command = new StringBuilder();
             command.Append("select * from updateUser('");
             command.Append(EscapeSqlString(GameCenterManager.PlayerID));
@@ -433,9 +435,9 @@ public static class DataBaseManager
             command.Append("','");
             command.Append(MassToString(StaticData.PlayerParams.EquipedCards.ToArray()));
             command.Append("',");
-            command.Append((StaticData.PlayerParams.TankID > 3) ? 0 : StaticData.PlayerParams.TankID);
+            command.Append(tankID);
             command.Append(",'");
-            command.Append(MassToString(StaticData.Technologies[(StaticData.PlayerParams.TankID > 3) ? 0 : StaticData.PlayerParams.TankID]));
+            command.Append(MassToString(StaticData.Technologies[tankID]));
             command.Append("',");
             command.Append((int)PlayerStatsCounter.GetStat(PlayerStatsCounter.StatType.DeathMatchStart));
             command.Append(',');

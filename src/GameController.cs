@@ -328,7 +328,7 @@ public class GameController : MonoBehaviour {
 		if (!isGame || instance == null || instance.WorldMissionController == null) return;
 
 		var trigger = instance.WorldMissionController.MissionTriggers.FirstOrDefault(x => x.Target == destroyedObject && x.Trigger == waypoint);
-		if (trigger != null && trigger.Target == destroyedObject && trigger.Trigger == waypoint)
+		if (trigger != null)
 		{
 			instance.CheckTrigger(trigger, destroyedObject, waypoint, enter);
 		}

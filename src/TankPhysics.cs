@@ -63,11 +63,12 @@ public class TankPhysics : MonoBehaviour, ITankMove {
 
         head.transform.localEulerAngles = Vector3.zero;
         if (_weaponController.CurrentWeapons.ContainsKey(Weapon.WeaponPlace.SpecialGun))
-            _weaponController.CurrentWeapons[Weapon.WeaponPlace.SpecialGun].WeaponObject.RotatePoint.localEulerAngles = Vector3.zero;
+		{
+			_weaponController.CurrentWeapons[Weapon.WeaponPlace.SpecialGun].WeaponObject.RotatePoint.localEulerAngles = Vector3.zero;
+			_gunAngle = _weaponController.CurrentWeapons[Weapon.WeaponPlace.SpecialGun].WeaponObject.RotatePoint.localEulerAngles;
+		}
 		if (_weaponController.CurrentWeapons.ContainsKey(Weapon.WeaponPlace.Machinegun))
 			_weaponController.CurrentWeapons[Weapon.WeaponPlace.Machinegun].WeaponObject.RotatePoint.localEulerAngles = Vector3.zero;
-		if (_weaponController.CurrentWeapons.ContainsKey(Weapon.WeaponPlace.SpecialGun))
-			_gunAngle = _weaponController.CurrentWeapons[Weapon.WeaponPlace.SpecialGun].WeaponObject.RotatePoint.localEulerAngles;
 
 		_moveToPointTimer = 0;
 
