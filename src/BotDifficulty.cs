@@ -57,7 +57,7 @@ public class BotDifficulty : ScriptableObject
         if (matchesHistory.Count < current.HistoryLenght)
         {
             float rating = PlayerStatsCounter.GetStat(PlayerStatsCounter.StatType.DeathMatchKill);
-            float deaths = (PlayerStatsCounter.GetStat(PlayerStatsCounter.StatType.Death));
+            float deaths = PlayerStatsCounter.GetStat(PlayerStatsCounter.StatType.Death);
             if (deaths > 1)
                 rating /= deaths;
 
@@ -139,7 +139,7 @@ public class BotDifficulty : ScriptableObject
         if (d <= 0)
             d = 1;
 
-        float result = (float)k / (float)d;
+        float result = (float)k / d;
         if (result < 0)
             result = 0;
         if (result > 10)
@@ -188,11 +188,11 @@ public class BotDifficulty : ScriptableObject
         // 2 wins give winCoef 16, so a K/D of 3 adds 0.75*3/26, about 0.087.
         if(PlayerStatsCounter.GetStat(PlayerStatsCounter.StatType.DeathMatchWon) > HistoryLenght * 2)
         {
-            skillPoint += 0.75f * ((float)k / (float)d) / 10f;
+            skillPoint += 0.75f * ((float)k / d) / 10f;
         }else
         {
             float winCoef = 20 + (-PlayerStatsCounter.GetStat(PlayerStatsCounter.StatType.DeathMatchWon) * (10f / HistoryLenght));
-            skillPoint += 0.75f * ((float)k / (float)d) / (10f + winCoef);
+            skillPoint += 0.75f * ((float)k / d) / (10f + winCoef);
         }
 
         for (int i = 0; i < result.Length; i++)

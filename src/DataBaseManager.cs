@@ -338,7 +338,7 @@ public static class DataBaseManager
     }
     public static int GetHexVal(char hex)
     {
-        int val = (int)hex;
+        int val = hex;
         return val - (val < 58 ? 48 : 87);
     }
 

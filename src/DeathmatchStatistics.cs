@@ -215,7 +215,7 @@ public class DeathmatchStatistics : MonoBehaviour
                     RestoreButton.gameObject.SetActive(true);
                     NextButton.gameObject.SetActive(false);
                     CloseButton.gameObject.SetActive(false);
-                    instance.RestorePrice.text = 1.ToString();
+                    RestorePrice.text = 1.ToString();
                     RestoreButton.interactable = PlayerInfo.Check(PlayerInfo.Param.PremiumMoney, 1);
                     HeadText.color = HeadTextDeadColor;
                     // Range with ints excludes the maximum, so keys 0 to 8 are used.

@@ -420,7 +420,7 @@ public class LeaderboardWindow : AbstractScreen
 			default: Type = string.Empty;  break;
 		}
 
-		global::Amplitude.Instance.logEvent("leaderboards_open",
+		Amplitude.Instance.logEvent("leaderboards_open",
 			new Dictionary<string, object> {
 				{ "type", Type },
 				{ "battle_count",  PlayerStatsCounter.GetStat(PlayerStatsCounter.StatType.DeathMatchStart) },

@@ -132,7 +132,7 @@ public class LevelUpWindow : BasePopup
 
         // Save runs after all rewards are added, so the granted currency is persisted together.
         StaticData.Save();
-        Dordevel.SoundManager.Play("level_up_window");
+        SoundManager.Play("level_up_window");
 
         Amplitude.Instance.logEvent("level_up",
             new Dictionary<string, object>()

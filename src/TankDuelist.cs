@@ -99,7 +99,7 @@ public class TankDuelist : MonoBehaviour, IVehicleControl
 
         // Maps Difficulty to an aim-scatter factor that falls as difficulty rises: about 1.0 at 0,
         // about 0.025 at 0.8 and about 0.01 at 1.
-        _difficultyValue = (float) (1.0003999471664429 * Math.Exp(-4.59937f * Difficulty));
+        _difficultyValue = (float) (1.0004f * Math.Exp(-4.59937f * Difficulty));
 
         // The bot stays stopped for one second after a reset, then Move starts running.
         DOVirtual.DelayedCall(1, StartAction);
@@ -150,7 +150,7 @@ public class TankDuelist : MonoBehaviour, IVehicleControl
             _staticNavigation = navigation;
             _tankSkin = GetComponent<TankSkinController>();
             Difficulty = difficulty;
-            _difficultyValue = (float) (1.0003999471664429 * Math.Exp(-4.59937f * Difficulty));
+            _difficultyValue = (float) (1.0004f * Math.Exp(-4.59937f * Difficulty));
 
             _initialized = true;
         }
@@ -737,7 +737,7 @@ public class TankDuelist : MonoBehaviour, IVehicleControl
                     {
                         if (CollectableItemsController.ActiveItems[i].Type == CollectableItem.CollectableType.Health)
                         {
-                            healthItems.Add((CollectableItemsController.ActiveItems[i]).transform.position);
+                            healthItems.Add(CollectableItemsController.ActiveItems[i].transform.position);
                         }
                     }
 
