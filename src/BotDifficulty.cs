@@ -297,19 +297,17 @@ public class BotDifficulty : ScriptableObject
         // final row; a missing table gives null.
         try
         {
-            int _matchNum = matchNum;
-            if (_matchNum < 0)
-                _matchNum = 0;
-            if (_matchNum >= current.BotStrenght.Count)
-                _matchNum = current.BotStrenght.Count - 1;
+            if (matchNum < 0)
+                matchNum = 0;
+            if (matchNum >= current.BotStrenght.Count)
+                matchNum = current.BotStrenght.Count - 1;
 
-            int _botNum = botNum;
-            if (_botNum < 0)
-                _botNum = 0;
-            if (_botNum >= current.BotStrenght[_matchNum].BotStrenghts.Count)
-                _botNum = current.BotStrenght[_matchNum].BotStrenghts.Count - 1;
+            if (botNum < 0)
+                botNum = 0;
+            if (botNum >= current.BotStrenght[matchNum].BotStrenghts.Count)
+                botNum = current.BotStrenght[matchNum].BotStrenghts.Count - 1;
 
-            return current.BotStrenght[_matchNum].BotStrenghts[_botNum];
+            return current.BotStrenght[matchNum].BotStrenghts[botNum];
         }catch(System.Exception e)
         {
             return null;

@@ -445,9 +445,8 @@ public class DeathmatchStatistics : MonoBehaviour
 
 
             Hide();
-            var amplitude = Amplitude.Instance;
             // Logged after the deduction, so "remain" is the balance after paying.
-            amplitude.logEvent("spend_crystals", new Dictionary<string, object>{
+            Amplitude.Instance.logEvent("spend_crystals", new Dictionary<string, object>{
                 {"type", "respawn"},
                 {"value", 1},
                 {"remain", PlayerInfo.Get(PlayerInfo.Param.PremiumMoney)}

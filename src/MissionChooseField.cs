@@ -75,8 +75,7 @@ public class MissionChooseField : MonoBehaviour
             {
                 BonusField.SetActive(true);
                 // The coefficient is extra reward on top of the base, so 0.5 is shown as "X 1.5".
-                float sett = 1 + mission.BonusRewardCoef;
-                BonusText.text = "X " + sett.ToString("##.##");
+                BonusText.text = "X " + (1 + mission.BonusRewardCoef).ToString("##.##");
             }
             else
             {

@@ -229,8 +229,7 @@ public class TankLegs : MonoBehaviour, ITankMove {
     /// Track mix: each x input blends both sides from the current forward speed fraction toward
     /// opposite full values, for example y = 0.4, x = 0.5 gives left 0.7 and right -0.3.
     /// </summary>
-    void MoveTracks (Vector2 direction) {
-        Vector2 inp = direction;
+    void MoveTracks (Vector2 inp) {
 
         Vector2 moveTracks = Vector2.zero;
 

@@ -226,8 +226,7 @@ public class TankPhysics : MonoBehaviour, ITankMove {
 		MoveTracks (moveDirection);
 	}
 	
-	void MoveTracks (Vector2 direction) {
-		Vector2 inp = direction;
+	void MoveTracks (Vector2 inp) {
 		
 		Vector2 moveTracks = Vector2.zero;
 		
