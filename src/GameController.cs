@@ -190,26 +190,26 @@ public class GameController : MonoBehaviour {
 		{
 			case Mission.MissionType.Deathmatch:
 
-				MapActiveObject playerSender = destroyedObject as MapActiveObject;
-				if (playerSender != null)
+				MapActiveObject victim = destroyedObject as MapActiveObject;
+				if (victim != null)
 				{
-					DeathmatchStatistics.AddValue(playerSender, DeathmatchStatistics.StatParamType.Death, 1);
+					DeathmatchStatistics.AddValue(victim, DeathmatchStatistics.StatParamType.Death, 1);
 
 					// Only the local player's death opens the restore screen after 2 seconds and
 					// counts in Deaths.
-					if (playerSender == WorldController.PlayerMachine)
+					if (victim == WorldController.PlayerMachine)
 					{
 						Timer.StartTimer(2f, DeathmatchStatistics.ShowRestore);
 						GameStatsCounter.Add(GameStatsCounter.StatType.Deaths, 1);
 					}
 				}
 
-				MapActiveObject playerSender2 = sender as MapActiveObject;
-				if (playerSender2 != null)
+				MapActiveObject killer = sender as MapActiveObject;
+				if (killer != null)
 				{
-					DeathmatchStatistics.AddValue(playerSender2, DeathmatchStatistics.StatParamType.Kill, 1);
+					DeathmatchStatistics.AddValue(killer, DeathmatchStatistics.StatParamType.Kill, 1);
 
-					if (playerSender2 == WorldController.PlayerMachine)
+					if (killer == WorldController.PlayerMachine)
 					{
 						PlayerStatsCounter.AddStat(PlayerStatsCounter.StatType.DeathMatchKill);
 
@@ -220,26 +220,26 @@ public class GameController : MonoBehaviour {
 						if (weaponType == Weapon.WeaponType.Ram)
 						{
 							FightMedals.Show(FightMedals.MedalType.RamKill, 15f.ToString("F0"));
-							DeathmatchStatistics.AddValue(playerSender2, DeathmatchStatistics.StatParamType.Score, 15);
+							DeathmatchStatistics.AddValue(killer, DeathmatchStatistics.StatParamType.Score, 15);
 						}
 
 						if (sniperShot)
 						{
 							FightMedals.Show(FightMedals.MedalType.SniperKill, 5f.ToString("F0"));
-							DeathmatchStatistics.AddValue(playerSender2, DeathmatchStatistics.StatParamType.Score, 5);
+							DeathmatchStatistics.AddValue(killer, DeathmatchStatistics.StatParamType.Score, 5);
 						}
 					}
 				}
 
-				FightUI.BattleLog.Show(sender, FightUI.BattleLog.IconType.Kill, playerSender);
+				FightUI.BattleLog.Show(sender, FightUI.BattleLog.IconType.Kill, victim);
 
-				FightMedalsCounter.AddKill(playerSender2, playerSender);
+				FightMedalsCounter.AddKill(killer, victim);
 
 				// Outside the tutorial every destroyed duelist respawns after 11 seconds. Only the
 				// player's respawn hides the statistics screen and drives the countdown text.
 				if (!PolygonTutorial.isActive)
 				{
-					if (playerSender == WorldController.PlayerMachine)
+					if (victim == WorldController.PlayerMachine)
 					{
 						const float respTimer = 11f;
 						instance.DuelResp.Resp(destroyedObject, respTimer, DeathmatchStatistics.HideStatic);
@@ -293,10 +293,10 @@ public class GameController : MonoBehaviour {
 
 		if (isGame)
 		{
-			var allTargets = WorldMissionController.Targets.Where(x => x.TargetAction == WorldMissionController.MissionTarget.ActionType.Save);
+			var saveTargets = WorldMissionController.Targets.Where(x => x.TargetAction == WorldMissionController.MissionTarget.ActionType.Save);
 			
 			// Any inactive object in any Save target ends the match, even if the others survive.
-			var endGame = allTargets.Any(x => x.Target.Any(t => !t.isActive));
+			var endGame = saveTargets.Any(x => x.Target.Any(t => !t.isActive));
 			if (endGame) GameOver(Localizator.s("VIPDead"));
 		}
 

@@ -253,19 +253,19 @@ public class LeaderboardWindow : AbstractScreen
 			needRefresh = false;
 			ConnectingDots.SetActive(false);
 
-			List<DataBaseManager.PlayerSnapshotWithPlace> Listcs = leaderboardLocal ? localTop : worldTop;
-			for (int i = 0; i < Listcs.Count; ++i)
+			List<DataBaseManager.PlayerSnapshotWithPlace> top = leaderboardLocal ? localTop : worldTop;
+			for (int i = 0; i < top.Count; ++i)
 			{
 				LeaderboardPlayer PlayerField = GetLeaderboardPlayerField(i);
 
-				if (Listcs[i].ID == GameCenterManager.PlayerID)
+				if (top[i].ID == GameCenterManager.PlayerID)
 				{
 					// Only the current player's row gets the highlight color and PlayerBorder.
-					PlayerField.Show(Listcs[i].Place, Listcs[i].Experience, Listcs[i], PlayerFieldColor, PlayerBorder);
+					PlayerField.Show(top[i].Place, top[i].Experience, top[i], PlayerFieldColor, PlayerBorder);
 				}
 				else
 				{
-					PlayerField.Show(Listcs[i].Place, Listcs[i].Experience, Listcs[i], DefaultFieldColor, null);
+					PlayerField.Show(top[i].Place, top[i].Experience, top[i], DefaultFieldColor, null);
 				}
 			}
 		}

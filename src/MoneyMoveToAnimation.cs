@@ -193,14 +193,14 @@ public class MoneyMoveToAnimation : MonoBehaviour
             // Reaching the target is checked against this frame's travel distance, so fast icons
             // still stop instead of overshooting.
             Vector3 torwad = (targetPoint - image.transform.position);
-            float closestToSizeChange = torwad.magnitude;
+            float distance = torwad.magnitude;
             float speed = velocity.magnitude;
-            if (closestToSizeChange <= speed * deltaTime)
+            if (distance <= speed * deltaTime)
             {
                 Hide();
                 return false;
             }
-            else if (closestToSizeChange <= speed * deltaTime * 10)
+            else if (distance <= speed * deltaTime * 10)
             {
                 Vector3 sizeDecrease = image.transform.localScale;
                 float sizeDelta = maxSize * deltaTime * 5;

@@ -11,23 +11,23 @@ public static class NameGenerator
     {
         StringBuilder result = new StringBuilder();
 
-        string[] f = LoadNames("FirstNames");
-        if (f != null && f.Length > 0)
-            result.Append(f[Random.Range(0, f.Length)]);
+        string[] names = LoadNames("FirstNames");
+        if (names != null && names.Length > 0)
+            result.Append(names[Random.Range(0, names.Length)]);
 
-        f = LoadNames("SecondNames");
-        if (f != null && f.Length > 0)
-            result.Append(f[Random.Range(0, f.Length)]);
+        names = LoadNames("SecondNames");
+        if (names != null && names.Length > 0)
+            result.Append(names[Random.Range(0, names.Length)]);
 
-        int z = Random.Range(0, 100);
+        int number = Random.Range(0, 100);
         if (Random.value > 0.5f)
         {
-            result.Append(z.ToString("00"));
+            result.Append(number.ToString("00"));
         }
         else
         {
-            z += 1919;
-            result.Append(z.ToString("0000"));
+            number += 1919;
+            result.Append(number.ToString("0000"));
         }
         for (int i = 0; i < result.Length; i++)
         {

@@ -168,10 +168,10 @@ public class TankLegs : MonoBehaviour, ITankMove {
 
         value = moveDirection.y;
 
-        float _speedKoeff = 1;
+        float speedKoeff = 1;
         // Sniper mode scales both travel and turning to 70%.
         if (_weaponController.SniperState) {
-            _speedKoeff = 0.7f;
+            speedKoeff = 0.7f;
         }
 
         if (Mathf.Abs(value) > 0.05f) {
@@ -204,7 +204,7 @@ public class TankLegs : MonoBehaviour, ITankMove {
                 else if (fromAngleKoef > 1)
                     fromAngleKoef = 1;
 
-                _tankController.rigidbody.MovePosition(_tankController.rigidbody.position + _moveVelocity* _speedKoeff);
+                _tankController.rigidbody.MovePosition(_tankController.rigidbody.position + _moveVelocity* speedKoeff);
             }
         }
         else {
@@ -219,7 +219,7 @@ public class TankLegs : MonoBehaviour, ITankMove {
                 Vector3.RotateTowards(
                 transform.forward,
                 transform.right,
-                moveDirection.x * paramsManager.GetValue(TankParamsManager.TankPhysicalParam.RotateSpeed) * _speedKoeff * _frameTime, 1),
+                moveDirection.x * paramsManager.GetValue(TankParamsManager.TankPhysicalParam.RotateSpeed) * speedKoeff * _frameTime, 1),
             transform.up));
 
         HeadRotate();
@@ -270,12 +270,12 @@ public class TankLegs : MonoBehaviour, ITankMove {
         MapActiveObject enemy = AutoTargetController.GetTarget(_targetingTransform, _isBot? WorldController.EnemyTargets : WorldController.PlayerTargets, 300, _tankController);
         Vector3 targetPoint = enemy != null ? enemy.center : _targetingTransform.position + _targetingTransform.forward * 300;
         if (_weaponController.CurrentWeapons.ContainsKey(Weapon.WeaponPlace.SpecialGun)) {
-            Transform pupmp = _weaponController.CurrentWeapons[Weapon.WeaponPlace.SpecialGun].WeaponObject.RotatePoint;
-            _gunAngle = Utils.NormolizedAngle(pupmp.localEulerAngles);
+            Transform gunPump = _weaponController.CurrentWeapons[Weapon.WeaponPlace.SpecialGun].WeaponObject.RotatePoint;
+            _gunAngle = Utils.NormolizedAngle(gunPump.localEulerAngles);
             // The look direction is offset by the pivot-to-muzzle vector so the fire point, not
             // the pivot, lines up on the target.
-            pupmp.rotation = Quaternion.RotateTowards(pupmp.rotation, Quaternion.LookRotation(targetPoint + (pupmp.position - _weaponController.CurrentWeapons[Weapon.WeaponPlace.SpecialGun].WeaponObject.FirePoint.position) - pupmp.position, head.up), _weaponController.CurrentWeapons[Weapon.WeaponPlace.SpecialGun].WeaponObject.RotateSpeed* 3 * _frameTime);
-            _gunAngle = Utils.NormolizedAngle(pupmp.localEulerAngles) - _gunAngle;
+            gunPump.rotation = Quaternion.RotateTowards(gunPump.rotation, Quaternion.LookRotation(targetPoint + (gunPump.position - _weaponController.CurrentWeapons[Weapon.WeaponPlace.SpecialGun].WeaponObject.FirePoint.position) - gunPump.position, head.up), _weaponController.CurrentWeapons[Weapon.WeaponPlace.SpecialGun].WeaponObject.RotateSpeed* 3 * _frameTime);
+            _gunAngle = Utils.NormolizedAngle(gunPump.localEulerAngles) - _gunAngle;
 
             // The turn is first allowed at three times the weapon speed, then pitch is cut back to
             // about RotateSpeed times frame time per step, so pitch moves slower than yaw.
@@ -285,9 +285,9 @@ public class TankLegs : MonoBehaviour, ITankMove {
             else
                 _gunAngle.x = 0;
 
-            pupmp.localEulerAngles -= new Vector3(_gunAngle.x, 0, 0);
+            gunPump.localEulerAngles -= new Vector3(_gunAngle.x, 0, 0);
 
-            _gunAngle = Utils.NormolizedAngle(pupmp.localEulerAngles);
+            _gunAngle = Utils.NormolizedAngle(gunPump.localEulerAngles);
             // Pitch is clamped to the weapon's limits, which are held in the y component of
             // MinAngle and MaxAngle.
             if (_gunAngle.x > _weaponController.CurrentWeapons[Weapon.WeaponPlace.SpecialGun].WeaponObject.MaxAngle.y)
@@ -295,7 +295,7 @@ public class TankLegs : MonoBehaviour, ITankMove {
             else if (_gunAngle.x < _weaponController.CurrentWeapons[Weapon.WeaponPlace.SpecialGun].WeaponObject.MinAngle.y)
                 _gunAngle.x = _weaponController.CurrentWeapons[Weapon.WeaponPlace.SpecialGun].WeaponObject.MinAngle.y;
 
-            pupmp.localEulerAngles = _gunAngle;
+            gunPump.localEulerAngles = _gunAngle;
         }
         if (_weaponController.CurrentWeapons.ContainsKey(Weapon.WeaponPlace.Machinegun)) {
             Transform machinegunPump = _weaponController.CurrentWeapons[Weapon.WeaponPlace.Machinegun].WeaponObject.RotatePoint;
@@ -310,8 +310,8 @@ public class TankLegs : MonoBehaviour, ITankMove {
     }
 
 
-    void StopWheels (bool val) {
-        _wheelsStopped = val;
+    void StopWheels (bool stop) {
+        _wheelsStopped = stop;
     }
 
     /// <summary>

@@ -162,9 +162,9 @@ public class TankPhysics : MonoBehaviour, ITankMove {
 		
 		wheelsGrounded /= 4;
 		
-		float _speedKoeff = 1;
+		float speedKoeff = 1;
 		if (_weaponController.SniperState) {
-			_speedKoeff = 0.7f;
+			speedKoeff = 0.7f;
 		}
 		
 		if (Mathf.Abs(value) > 0.05f) {
@@ -198,7 +198,7 @@ public class TankPhysics : MonoBehaviour, ITankMove {
 	                fromAngleKoef = 1;
 
 				_moveVelocity *= wheelsGrounded;
-				_tankController.rigidbody.AddForce (_moveVelocity * velocityKoef * fromAngleKoef * _speedKoeff);
+				_tankController.rigidbody.AddForce (_moveVelocity * velocityKoef * fromAngleKoef * speedKoeff);
 				
 				for (int i = 0; i < wheels.Length; i++) {
 					// Wheel torque only mirrors the raw input; the real push comes from AddForce
@@ -219,7 +219,7 @@ public class TankPhysics : MonoBehaviour, ITankMove {
                Vector3.RotateTowards(
                 transform.forward,
                 transform.right,
-                moveDirection.x  * paramsManager.GetValue (TankParamsManager.TankPhysicalParam.RotateSpeed) * wheelsGrounded * _speedKoeff * _frameTime, 1),
+                moveDirection.x  * paramsManager.GetValue (TankParamsManager.TankPhysicalParam.RotateSpeed) * wheelsGrounded * speedKoeff * _frameTime, 1),
             transform.up));
 		
 		HeadRotate ();
@@ -272,10 +272,10 @@ public class TankPhysics : MonoBehaviour, ITankMove {
         MapActiveObject enemy = AutoTargetController.GetTarget(_targetingTransform, _isBot? WorldController.EnemyTargets : WorldController.PlayerTargets, 300, _tankController);
         Vector3 targetPoint = enemy != null ? enemy.center : _targetingTransform.position + _targetingTransform.forward * 300;
         if (_weaponController.CurrentWeapons.ContainsKey(Weapon.WeaponPlace.SpecialGun)) {
-			Transform pupmp = _weaponController.CurrentWeapons[Weapon.WeaponPlace.SpecialGun].WeaponObject.RotatePoint;
-            _gunAngle = Utils.NormolizedAngle(pupmp.localEulerAngles);
-            pupmp.rotation = Quaternion.RotateTowards(pupmp.rotation, Quaternion.LookRotation(targetPoint + (pupmp.position - _weaponController.CurrentWeapons[Weapon.WeaponPlace.SpecialGun].WeaponObject.FirePoint.position) - pupmp.position, head.up), _weaponController.CurrentWeapons[Weapon.WeaponPlace.SpecialGun].WeaponObject.RotateSpeed * 3 * _frameTime);
-			_gunAngle = Utils.NormolizedAngle(pupmp.localEulerAngles) - _gunAngle;
+			Transform gunPump = _weaponController.CurrentWeapons[Weapon.WeaponPlace.SpecialGun].WeaponObject.RotatePoint;
+            _gunAngle = Utils.NormolizedAngle(gunPump.localEulerAngles);
+            gunPump.rotation = Quaternion.RotateTowards(gunPump.rotation, Quaternion.LookRotation(targetPoint + (gunPump.position - _weaponController.CurrentWeapons[Weapon.WeaponPlace.SpecialGun].WeaponObject.FirePoint.position) - gunPump.position, head.up), _weaponController.CurrentWeapons[Weapon.WeaponPlace.SpecialGun].WeaponObject.RotateSpeed * 3 * _frameTime);
+			_gunAngle = Utils.NormolizedAngle(gunPump.localEulerAngles) - _gunAngle;
 
 			float valD = Mathf.Abs(_gunAngle.x) / (_weaponController.CurrentWeapons[Weapon.WeaponPlace.SpecialGun].WeaponObject.RotateSpeed * _frameTime);
 			if (valD > 1)
@@ -283,15 +283,15 @@ public class TankPhysics : MonoBehaviour, ITankMove {
 			else
 				_gunAngle.x = 0;
 			
-			pupmp.localEulerAngles -= new Vector3(_gunAngle.x, 0, 0);
+			gunPump.localEulerAngles -= new Vector3(_gunAngle.x, 0, 0);
 			
-			_gunAngle = Utils.NormolizedAngle(pupmp.localEulerAngles);
+			_gunAngle = Utils.NormolizedAngle(gunPump.localEulerAngles);
 			if (_gunAngle.x > _weaponController.CurrentWeapons[Weapon.WeaponPlace.SpecialGun].WeaponObject.MaxAngle.y)
 				_gunAngle.x = _weaponController.CurrentWeapons[Weapon.WeaponPlace.SpecialGun].WeaponObject.MaxAngle.y;
 			else if (_gunAngle.x < _weaponController.CurrentWeapons[Weapon.WeaponPlace.SpecialGun].WeaponObject.MinAngle.y)
 				_gunAngle.x = _weaponController.CurrentWeapons[Weapon.WeaponPlace.SpecialGun].WeaponObject.MinAngle.y;
 			
-			pupmp.localEulerAngles = _gunAngle;
+			gunPump.localEulerAngles = _gunAngle;
 		}
 		if (_weaponController.CurrentWeapons.ContainsKey(Weapon.WeaponPlace.Machinegun)) {
 			Transform machinegunPump = _weaponController.CurrentWeapons[Weapon.WeaponPlace.Machinegun].WeaponObject.RotatePoint;
@@ -304,13 +304,13 @@ public class TankPhysics : MonoBehaviour, ITankMove {
 	}
 	
 	
-	void StopWheels (bool val) {
+	void StopWheels (bool stop) {
 		for (int i = 0; i < wheels.Length; i++) {
 			// Braking uses a fixed 8000 torque on every wheel, and releasing sets it to zero.
-			wheels [i].brakeTorque = val ? 8000 : 0;
+			wheels [i].brakeTorque = stop ? 8000 : 0;
 		}
 		
-		_wheelsStopped = val;
+		_wheelsStopped = stop;
 	}
 
 	public static Quaternion RotateAround (Quaternion old, float angle, Vector3 axis) {
